@@ -1,0 +1,1089 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Runtime.InteropServices;
+using System.Threading;
+using yWorks.yFiles.Algorithms;
+using yWorks.yFiles.Algorithms.Geometry;
+using yWorks.yFiles.Algorithms.Util;
+using yWorks.yFiles.Layout;
+using yWorks.yFiles.Layout.Grouping;
+using yWorks.yFiles.Layout.Hierarchic;
+using yWorks.yFiles.Layout.Hierarchic.Incremental;
+using yWorks.yFiles.Layout.Partial;
+using yWorks.yFiles.Layout.Transformer;
+using yWorks.yFiles.Layout.Router;
+using yWorks.yFiles.Layout.Router.Polyline;
+using yWorks.yFiles.Util.Geom;
+
+public class YFilesDataflowWrapperManaged : IDisposable
+{
+	private DefaultLayoutGraph m_graph;
+	
+	private IncrementalHierarchicLayouter m_layouter;
+	
+	private INodeMap m_nodeIDs;
+	
+	private readonly Dictionary<string, Node> m_nodes = new Dictionary<string, Node>();
+	
+	private readonly Dictionary<string, Edge> m_edgesMap = new Dictionary<string, Edge>();
+	
+	private readonly Dictionary<string, Node> m_subgraphs = new Dictionary<string, Node>();
+	
+	private readonly Dictionary<Node, YPoint> m_subgraphSizes = new Dictionary<Node, YPoint>();
+	
+	private IEdgeMap m_sourcePortConstraints;
+	
+	private IEdgeMap m_targetPortConstraints;
+	
+	private IEdgeMap m_edges;
+	
+	private INodeMap m_parentNodeIDs;
+	
+	private INodeMap m_groupKeys;
+	
+	private INodeMap m_insets;
+	
+	private INodeMap m_collapsed;
+	
+	private INodeMap m_routingRequired;
+	
+	private readonly Dictionary<string, Dictionary<string, double>> m_iportOffsets = new Dictionary<string, Dictionary<string, double>>();
+	
+	private readonly Dictionary<string, Dictionary<string, double>> m_oportOffsets = new Dictionary<string, Dictionary<string, double>>();
+	
+	private GraphHider m_hider;
+	
+	private readonly Dictionary<string, YPointPath> m_connectionsIn = new Dictionary<string, YPointPath>();
+	
+	private readonly Dictionary<string, YPointPath> m_connectionsOut = new Dictionary<string, YPointPath>();
+	
+	private string m_routingStyle;
+	
+	private readonly List<string> m_lazyEdges = new List<string>();
+
+	public YFilesDataflowWrapperManaged()
+	{
+		DefaultLayoutGraph defaultLayoutGraph = new DefaultLayoutGraph();
+		this.m_graph = defaultLayoutGraph;
+		this.m_sourcePortConstraints = this.m_graph.CreateEdgeMap();
+		this.m_targetPortConstraints = this.m_graph.CreateEdgeMap();
+		this.m_edges = this.m_graph.CreateEdgeMap();
+		this.m_nodeIDs = this.m_graph.CreateNodeMap();
+		this.m_parentNodeIDs = this.m_graph.CreateNodeMap();
+		this.m_groupKeys = this.m_graph.CreateNodeMap();
+		this.m_collapsed = this.m_graph.CreateNodeMap();
+		this.m_routingRequired = this.m_graph.CreateNodeMap();
+		this.m_insets = this.m_graph.CreateNodeMap();
+		this.m_graph.AddDataProvider(PortConstraintKeys.SourcePortConstraintDpKey, this.m_sourcePortConstraints);
+		this.m_graph.AddDataProvider(PortConstraintKeys.TargetPortConstraintDpKey, this.m_targetPortConstraints);
+		this.m_graph.AddDataProvider(GroupingKeys.NodeIdDpKey, this.m_nodeIDs);
+		this.m_graph.AddDataProvider(GroupingKeys.ParentNodeIdDpKey, this.m_parentNodeIDs);
+		this.m_graph.AddDataProvider(GroupingKeys.GroupDpKey, this.m_groupKeys);
+		this.m_graph.AddDataProvider(GroupingKeys.GroupNodeInsetsDpKey, this.m_insets);
+		this.m_layouter = new IncrementalHierarchicLayouter();
+		this.m_hider = new GraphHider(this.m_graph);
+		this.m_routingStyle = "Orthogonal";
+		// Fixes number formatting for the calling thread, not just for this object.
+		Thread.CurrentThread.CurrentCulture = CultureInfo.CreateSpecificCulture("en-GB");
+	}
+
+	private void disposeMaps()
+	{
+		this.m_graph.DisposeEdgeMap(this.m_sourcePortConstraints);
+		this.m_graph.DisposeEdgeMap(this.m_targetPortConstraints);
+		this.m_graph.DisposeEdgeMap(this.m_edges);
+		this.m_graph.DisposeNodeMap(this.m_nodeIDs);
+		this.m_graph.DisposeNodeMap(this.m_parentNodeIDs);
+		this.m_graph.DisposeNodeMap(this.m_groupKeys);
+		this.m_graph.DisposeNodeMap(this.m_insets);
+		this.m_graph.DisposeNodeMap(this.m_collapsed);
+		this.m_graph.DisposeNodeMap(this.m_routingRequired);
+	}
+
+	public void addStation(string i_name, string i_parent, double i_width, double i_height)
+	{
+		Node node = this.m_graph.CreateNode();
+		this.m_graph.SetSize(node, new YDimension(i_width, i_height));
+		this.m_nodes.Add(i_name, node);
+		this.m_nodeIDs.Set(node, i_name);
+		if (i_parent.Length > 0)
+		{
+			this.m_parentNodeIDs.Set(node, i_parent);
+			if (!this.m_groupKeys.GetBool(this.m_nodes[i_parent]))
+			{
+				this.m_hider.Hide(node);
+			}
+		}
+	}
+
+	public void addGraph(string i_name, string i_parent, double i_width, double i_height)
+	{
+		Node node = this.m_graph.CreateNode();
+		this.m_nodeIDs.Set(node, i_name);
+		this.m_insets.Set(node, new Insets(40.0, 50.0, 30.0, 50.0));
+		this.m_groupKeys.SetBool(node, true);
+		this.m_collapsed.SetBool(node, true);
+		this.m_routingRequired.SetBool(node, false);
+		this.m_nodes.Add(i_name, node);
+		this.m_subgraphs.Add(i_name, node);
+		this.m_subgraphSizes.Add(node, new YPoint(i_width, i_height));
+		this.m_graph.SetSize(node, this.m_subgraphSizes[node].X, this.m_subgraphSizes[node].Y);
+		if (i_parent.Length > 0)
+		{
+			this.m_parentNodeIDs.Set(node, i_parent);
+		}
+	}
+
+	public Rectangle2D.Double getNode(string i_name)
+	{
+		Rectangle2D.Double @double = new Rectangle2D.Double();
+		if (this.m_nodes.ContainsKey(i_name))
+		{
+			Node node = this.m_nodes[i_name];
+			@double = new Rectangle2D.Double(this.m_graph.GetX(node), this.m_graph.GetY(node), this.m_graph.GetSize(node).Width, this.m_graph.GetSize(node).Height);
+		}
+		return @double;
+	}
+
+	public void removeNode(string i_name)
+	{
+		if (this.m_nodes.ContainsKey(i_name))
+		{
+			if (this.m_graph.Contains(this.m_nodes[i_name]))
+			{
+				this.m_graph.RemoveNode(this.m_nodes[i_name]);
+			}
+			this.m_nodes.Remove(i_name);
+			this.m_subgraphs.Remove(i_name);
+		}
+	}
+
+	public void setNodePos(string i_name, double i_x, double i_y)
+	{
+		this.m_graph.SetLocation(this.m_nodes[i_name], new YPoint(i_x, i_y));
+	}
+
+	public void setNodeSize(string i_name, double i_width, double i_height)
+	{
+		Node node = this.m_nodes[i_name];
+		if (this.m_subgraphSizes.ContainsKey(node))
+		{
+			this.m_subgraphSizes[node] = new YPoint(i_width, i_height);
+		}
+		if (!this.m_groupKeys.GetBool(this.m_nodes[i_name]))
+		{
+			this.m_graph.SetSize(node, new YDimension(i_width, i_height));
+		}
+	}
+
+	/// <summary>
+	/// The name has the form "node.port;node.port". Edges whose endpoints are missing or hidden are
+	/// kept in m_lazyEdges and retried by layout(). setPorts must have run for both nodes first, or
+	/// the offset lookups throw KeyNotFoundException.
+	/// </summary>
+	public void addChannel(string i_name)
+	{
+		string[] array = i_name.Split(new char[]
+		{
+			';'
+		});
+		string[] array2 = array[0].Split(new char[]
+		{
+			'.'
+		});
+		string[] array3 = array[1].Split(new char[]
+		{
+			'.'
+		});
+		if (this.m_nodes.ContainsKey(array2[0]) && this.m_nodes.ContainsKey(array3[0]) && this.m_graph.Contains(this.m_nodes[array2[0]]) && this.m_graph.Contains(this.m_nodes[array3[0]]))
+		{
+			if (!this.m_edgesMap.ContainsKey(i_name))
+			{
+				Edge edge = this.m_graph.CreateEdge(this.m_nodes[array2[0]], this.m_nodes[array3[0]]);
+				this.m_edges.Set(edge, i_name);
+				this.m_edgesMap.Add(i_name, edge);
+				this.m_sourcePortConstraints.Set(edge, PortConstraint.Create(PortSide.East, true));
+				this.m_targetPortConstraints.Set(edge, PortConstraint.Create(PortSide.West, true));
+				// Ends sit 6 units outside each node's border: for a width of 100 the source point
+				// is at x = +56 from the centre, and the target point is at x = -56.
+				double num = this.m_graph.GetWidth(this.m_nodes[array2[0]]) * 0.5 + 6.0;
+				double num2 = this.m_graph.GetWidth(this.m_nodes[array3[0]]) * 0.5 + 6.0;
+				this.m_graph.SetSourcePointRel(edge, new YPoint(num, this.m_oportOffsets[array2[0]][array2[1]]));
+				this.m_graph.SetTargetPointRel(edge, new YPoint(-num2, this.m_iportOffsets[array3[0]][array3[1]]));
+				// A channel that is added drops out of the pending list. Removing an absent name
+				// from a List is a no-op.
+				this.m_lazyEdges.Remove(i_name);
+			}
+		}
+		else if (!this.m_lazyEdges.Contains(i_name))
+		{
+			this.m_lazyEdges.Add(i_name);
+		}
+	}
+
+	public void removeChannel(string i_name)
+	{
+		Edge path = null;
+		this.m_edgesMap.TryGetValue(i_name, out path);
+		if (path != null)
+		{
+			if (this.m_graph.Contains(path))
+			{
+				this.m_graph.RemoveEdge(path);
+			}
+			this.m_edges.Set(path, null);
+			this.m_edgesMap.Remove(i_name);
+		}
+	}
+
+	public void layout()
+	{
+		// Iterate over a copy, because addChannel removes entries from m_lazyEdges while the loop
+		// runs.
+		foreach (string lazyEdge in new List<string>(this.m_lazyEdges))
+		{
+			this.addChannel(lazyEdge);
+		}
+		this.m_layouter.LayoutMode = LayoutMode.FromScratch;
+		// The style strings are not mapped one to one: "Orthogonal" gives Polyline, "Octilinear"
+		// gives Orthogonal, and anything else gives Octilinear. layoutNodes uses a different
+		// mapping.
+		if (this.m_routingStyle == "Orthogonal")
+		{
+			this.m_layouter.EdgeLayoutDescriptor.RoutingStyle.DefaultEdgeRoutingStyle = EdgeRoutingStyle.Polyline;
+		}
+		else if (this.m_routingStyle == "Octilinear")
+		{
+			this.m_layouter.EdgeLayoutDescriptor.RoutingStyle.DefaultEdgeRoutingStyle = EdgeRoutingStyle.Orthogonal;
+		}
+		else
+		{
+			this.m_layouter.EdgeLayoutDescriptor.RoutingStyle.DefaultEdgeRoutingStyle = EdgeRoutingStyle.Octilinear;
+		}
+		this.m_layouter.LayoutOrientation = LayoutOrientation.LeftToRight;
+		this.m_layouter.RecursiveGroupLayering = false;
+		this.m_layouter.AutomaticEdgeGrouping = true;
+		// The layering strategy set after DoLayout affects only the next call to layout().
+		this.m_layouter.DoLayout(this.m_graph);
+		this.m_layouter.LayoutMode = LayoutMode.FromScratch;
+		this.m_layouter.FromScratchLayeringStrategy = LayeringStrategy.HierarchicalTopmost;
+		this.updateSubGraphConnections();
+		Rectangle boundingBox = this.m_graph.GetBoundingBox();
+		// Shift the graph so that its bounding box starts at (0,0). Connection paths are read
+		// after this, so they match the shifted coordinates.
+		GraphTransformer.Translate(this.m_graph, -boundingBox.MinX, -boundingBox.MinY);
+		foreach (string i in new List<string>(this.m_connectionsIn.Keys))
+		{
+			if (!this.hasHiddenPart(i))
+			{
+				// Only connections whose endpoints are both visible have a current proxy edge.
+				// Others keep the path from an earlier run.
+				Edge edge = this.m_edgesMap[i + "proxy1->" + i + "proxy2"];
+				this.m_connectionsIn[i] = this.m_graph.GetPath(edge);
+			}
+		}
+		foreach (string i2 in new List<string>(this.m_connectionsOut.Keys))
+		{
+			if (!this.hasHiddenPart(i2))
+			{
+				Edge edge2 = this.m_edgesMap[i2 + "proxy1->" + i2 + "proxy2"];
+				this.m_connectionsOut[i2] = this.m_graph.GetPath(edge2);
+			}
+		}
+	}
+
+	public void layoutNodes(string i_nodes)
+	{
+		string[] array = i_nodes.Split(new string[]
+		{
+			";"
+		}, StringSplitOptions.RemoveEmptyEntries);
+		PartialLayouter partialLayouter = new PartialLayouter();
+		partialLayouter.ComponentAssignmentStrategy = ComponentAssignmentStrategy.Customized;
+		switch (this.m_routingStyle)
+		{
+		case "Orthogonal":
+			partialLayouter.EdgeRoutingStrategy = EdgeRoutingStrategy.Orthogonal;
+			break;
+		case "Octilinear":
+			partialLayouter.EdgeRoutingStrategy = EdgeRoutingStrategy.Octilinear;
+			break;
+		default:
+			partialLayouter.EdgeRoutingStrategy = EdgeRoutingStrategy.Automatic;
+			break;
+		}
+		INodeMap nodeMap = this.m_graph.CreateNodeMap();
+		// PartialLayouter moves only the nodes flagged here. Each listed name must be a known
+		// node, or the indexer throws.
+		this.m_graph.AddDataProvider(PartialLayouter.PartialNodesDpKey, nodeMap);
+		for (int i = 0; i < array.Length; i++)
+		{
+			string index = array[i];
+			nodeMap.Set(this.m_nodes[index], true);
+		}
+		partialLayouter.DoLayout(this.m_graph);
+		this.m_graph.RemoveDataProvider(PartialLayouter.PartialNodesDpKey);
+		this.m_graph.DisposeNodeMap(nodeMap);
+		Rectangle boundingBox = this.m_graph.GetBoundingBox();
+		GraphTransformer.Translate(this.m_graph, -boundingBox.MinX, -boundingBox.MinY);
+		// Port offsets are refreshed after the move so that proxies follow the new positions.
+		this.updateSubGraphConnections();
+	}
+
+	public YPointPath getEdge(string i_name)
+	{
+		YPointPath result = new YPointPath();
+		if (this.m_edgesMap.ContainsKey(i_name))
+		{
+			Edge edge = this.m_edgesMap[i_name];
+			result = this.m_graph.GetPath(edge);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Format "inputs|outputs", each side a ';'-separated list of port names. Without '|' the [1]
+	/// index throws IndexOutOfRangeException.
+	/// </summary>
+	public void setPorts(string i_nodeName, string i_ports)
+	{
+		string i_ports2 = i_ports.Split(new char[]
+		{
+			'|'
+		})[0];
+		string ports = i_ports.Split(new char[]
+		{
+			'|'
+		})[1];
+		this.setOPorts(i_nodeName, ports);
+		this.setIPorts(i_nodeName, i_ports2);
+	}
+
+	private void routeEdge(Edge i_edge)
+	{
+		IEdgeMap edgeMap = this.m_graph.CreateEdgeMap();
+		edgeMap.Set(i_edge, true);
+		EdgeRouter edgeRouter = new EdgeRouter();
+		this.m_graph.AddDataProvider(edgeRouter.SelectedEdgesDpKey, edgeMap);
+		edgeRouter.PolylineRouting = (this.m_routingStyle != "Orthogonal");
+		edgeRouter.SphereOfAction = SphereOfAction.RouteSelectedEdges;
+		edgeRouter.Rerouting = true;
+		edgeRouter.DoLayout(this.m_graph);
+		this.m_graph.DisposeEdgeMap(edgeMap);
+	}
+
+	public void routeEdge(string i_name)
+	{
+		if (this.m_edgesMap.ContainsKey(i_name))
+		{
+			this.routeEdge(this.m_edgesMap[i_name]);
+		}
+	}
+
+	public void setMode(string i_mode)
+	{
+		this.m_routingStyle = i_mode;
+	}
+
+	public void setCollapsed(string i_name, [MarshalAs(UnmanagedType.U1)] bool i_collapse)
+	{
+		Node node = this.m_nodes[i_name];
+		// A collapsed subgraph is laid out as a plain node, so the group flag is the opposite of
+		// the collapse state.
+		byte b = (byte)(!i_collapse ? 1 : 0);
+		this.m_groupKeys.SetBool(node, b != 0);
+		// Flags the group for rerouting only when the state actually changes; updateGroupEdges
+		// clears the flag.
+		if (this.m_collapsed.GetBool(node) != i_collapse)
+		{
+			this.m_collapsed.SetBool(node, i_collapse);
+			this.m_routingRequired.SetBool(node, true);
+		}
+		if (i_collapse)
+		{
+			// A collapsed group goes back to its stored size. An expanded group gets its size from
+			// its children.
+			this.m_graph.SetSize(node, this.m_subgraphSizes[node].X, this.m_subgraphSizes[node].Y);
+		}
+		foreach (KeyValuePair<string, Node> keyValuePair in this.m_nodes)
+		{
+			if (this.m_parentNodeIDs.Get(keyValuePair.Value) != null && this.m_parentNodeIDs.Get(keyValuePair.Value).ToString() == i_name)
+			{
+				if (i_collapse)
+				{
+					if (this.m_graph.Contains(keyValuePair.Value))
+					{
+						this.m_hider.Hide(keyValuePair.Value);
+					}
+					// Nested groups collapse recursively, so their own children are hidden too.
+					if (this.m_groupKeys.Get(keyValuePair.Value) != null)
+					{
+						this.setCollapsed(keyValuePair.Key, true);
+					}
+				}
+				else
+				{
+					// Expanding shows only the direct children. Nested groups stay in whatever
+					// state they already have.
+					this.m_hider.UnhideNode(keyValuePair.Value, true);
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Order matters: offsets are recomputed first, then proxies are placed, then group edges are
+	/// adjusted, and finally all affected edges are routed in one EdgeRouter pass.
+	/// </summary>
+	public void updateSubGraphConnections()
+	{
+		foreach (KeyValuePair<string, Node> keyValuePair in this.m_subgraphs)
+		{
+			this.updatePortOffsets(keyValuePair.Key, this.m_oportOffsets);
+			this.updatePortOffsets(keyValuePair.Key, this.m_iportOffsets);
+		}
+		List<Edge> list = this.updateInConnections();
+		list.AddRange(this.updateOutConnections());
+		list.AddRange(this.updateGroupEdges());
+		this.routeEdges(list);
+	}
+
+	public void addConnection(string i_name, [MarshalAs(UnmanagedType.U1)] bool i_in)
+	{
+		if (i_in)
+		{
+			this.m_connectionsIn.Add(i_name, new YPointPath());
+			return;
+		}
+		this.m_connectionsOut.Add(i_name, new YPointPath());
+	}
+
+	public void removeConnection(string i_name)
+	{
+		this.m_connectionsIn.Remove(i_name);
+		this.m_connectionsOut.Remove(i_name);
+	}
+
+	public void getPortOffsets(string i_node, Dictionary<string, double> o_oPorts, Dictionary<string, double> o_iPorts)
+	{
+		// Stored offsets are relative to the centre. Adding half the height gives them relative to
+		// the top edge for the host.
+		double num = this.m_graph.GetHeight(this.m_nodes[i_node]) * 0.5;
+		foreach (KeyValuePair<string, double> keyValuePair in this.m_iportOffsets[i_node])
+		{
+			o_iPorts[keyValuePair.Key] = keyValuePair.Value + num;
+		}
+		foreach (KeyValuePair<string, double> keyValuePair2 in this.m_oportOffsets[i_node])
+		{
+			o_oPorts[keyValuePair2.Key] = keyValuePair2.Value + num;
+		}
+	}
+
+	public YPointPath getConnectionPath(string i_edge, [MarshalAs(UnmanagedType.U1)] bool i_in)
+	{
+		YPointPath result = new YPointPath();
+		// If i_in is true but the name is absent, the lookup falls through to the out connections.
+		if (i_in && this.m_connectionsIn.ContainsKey(i_edge))
+		{
+			result = this.m_connectionsIn[i_edge];
+		}
+		else if (this.m_connectionsOut.ContainsKey(i_edge))
+		{
+			result = this.m_connectionsOut[i_edge];
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Lays out the proxy edge from a group's input port (source side) to a port of a node inside
+	/// it (target side). Returns null when either node name is unknown. With i_route false the
+	/// caller routes the edge and the stored path is left unchanged.
+	/// </summary>
+	public Edge updateInConnection(string i_connection, [MarshalAs(UnmanagedType.U1)] bool i_reset, [MarshalAs(UnmanagedType.U1)] bool i_route)
+	{
+		string[] array = i_connection.Split(new char[]
+		{
+			';'
+		});
+		string[] array2 = array[0].Split(new char[]
+		{
+			'.'
+		});
+		string[] array3 = array[1].Split(new char[]
+		{
+			'.'
+		});
+		Edge result;
+		if (this.m_nodes.ContainsKey(array2[0]) && this.m_nodes.ContainsKey(array3[0]))
+		{
+			Node node = this.m_nodes[array2[0]];
+			Node node2 = this.m_nodes[array3[0]];
+			Node node3;
+			Node node4;
+			// Each connection owns one pair of 1x1 proxy nodes joined by an edge keyed
+			// "<name>proxy1-><name>proxy2"; later calls reuse the pair and only move it.
+			if (this.m_edgesMap.ContainsKey(i_connection + "proxy1->" + i_connection + "proxy2"))
+			{
+				result = this.m_edgesMap[i_connection + "proxy1->" + i_connection + "proxy2"];
+				node3 = result.Source;
+				node4 = result.Target;
+			}
+			else
+			{
+				node3 = this.m_graph.CreateNode();
+				this.m_nodeIDs.Set(node3, i_connection + "proxy1");
+				this.m_graph.SetSize(node3, 1.0, 1.0);
+				node4 = this.m_graph.CreateNode();
+				this.m_nodeIDs.Set(node4, i_connection + "proxy2");
+				this.m_graph.SetSize(node4, 1.0, 1.0);
+				result = this.m_graph.CreateEdge(node3, node4);
+				this.m_edgesMap.Add(i_connection + "proxy1->" + i_connection + "proxy2", result);
+				this.m_sourcePortConstraints.Set(result, PortConstraint.Create(PortSide.East, true));
+				this.m_targetPortConstraints.Set(result, PortConstraint.Create(PortSide.West, true));
+				// The relative points place the ends just outside the 1x1 proxies, on the east and
+				// west sides that the port constraints require.
+				this.m_graph.SetSourcePointRel(result, new YPoint(7.5, -0.5));
+				this.m_graph.SetTargetPointRel(result, new YPoint(-6.5, -0.5));
+				// The proxies carry the Node itself as parent ID, whereas stations carry a string
+				// name; setCollapsed compares parents through ToString.
+				this.m_parentNodeIDs.Set(node3, node);
+				this.m_parentNodeIDs.Set(node4, node);
+			}
+			double x = this.m_graph.GetX(node2);
+			double y = this.m_iportOffsets[array3[0]][array3[1]] + this.m_graph.GetCenterY(node2);
+			this.m_graph.SetLocation(node4, new YPoint(x, y));
+			if (i_reset)
+			{
+				List<double> list = new List<double>();
+				foreach (double item in this.m_iportOffsets[array2[0]].Values)
+				{
+					list.Add(item);
+				}
+				double centerY = this.m_graph.GetCenterY(node);
+				double centerY2 = this.m_graph.GetCenterY(node2);
+				// Target port offset expressed relative to the source group's centre, so the proxy
+				// sits level with the port it leads to.
+				double num = this.m_iportOffsets[array3[0]][array3[1]] + (centerY2 - centerY);
+				int num2 = 0;
+				int num3 = -1;
+				int i = 0;
+				if (0 < list.Count)
+				{
+					do
+					{
+						// Port-offset nudge for an in connection: starting from the wanted offset,
+						// try +0, then -1, +1, -2, +2 ... until the candidate is at least 10 away
+						// from the current existing offset, then move to the next one. Example:
+						// wanted 20, existing [15, 40]: with 15 the sign and step go to -1 (19),
+						// +1 (21), ... until 20 + 5 gives 25 at step 5; 40 is then 15 away, so the
+						// result is 25. Existing offsets are compared one at a time, so a step
+						// taken for a later entry can land near an earlier one.
+						if (Math.Abs(num - list[i] + (double)num3 * (double)num2) < 10.0)
+						{
+							do
+							{
+								if (-1 == num3)
+								{
+									num3 = 1;
+									num2++;
+								}
+								else
+								{
+									num3 = -1;
+								}
+							}
+							while (Math.Abs(num - list[i] + (double)num3 * (double)num2) < 10.0);
+						}
+						i++;
+					}
+					while (i < list.Count);
+				}
+				// Reached only on a reset; otherwise the offset already stored for this port is
+				// reused, which keeps several connections from the same group port on one offset.
+				this.m_iportOffsets[array2[0]][array2[1]] = (double)num3 * (double)num2 + num;
+			}
+			double x2 = this.m_graph.GetX(node);
+			double y2 = this.m_iportOffsets[array2[0]][array2[1]] + this.m_graph.GetCenterY(node);
+			this.m_graph.SetLocation(node3, new YPoint(x2, y2));
+			if (i_route)
+			{
+				this.routeEdge(result);
+				this.m_connectionsIn[i_connection] = this.m_graph.GetPath(result);
+			}
+			return result;
+		}
+		result = null;
+		return result;
+	}
+
+	/// <summary>
+	/// Mirror of updateInConnection for a node inside the group (source) feeding a group output
+	/// port (target). The proxies take the target group as parent.
+	/// </summary>
+	public Edge updateOutConnection(string i_connection, [MarshalAs(UnmanagedType.U1)] bool i_reset, [MarshalAs(UnmanagedType.U1)] bool i_route)
+	{
+		string[] array = i_connection.Split(new char[]
+		{
+			';'
+		});
+		string[] array2 = array[0].Split(new char[]
+		{
+			'.'
+		});
+		string[] array3 = array[1].Split(new char[]
+		{
+			'.'
+		});
+		Edge result;
+		if (this.m_nodes.ContainsKey(array2[0]) && this.m_nodes.ContainsKey(array3[0]))
+		{
+			Node node = this.m_nodes[array2[0]];
+			Node node2 = this.m_nodes[array3[0]];
+			Node node3;
+			Node node4;
+			if (this.m_edgesMap.ContainsKey(i_connection + "proxy1->" + i_connection + "proxy2"))
+			{
+				result = this.m_edgesMap[i_connection + "proxy1->" + i_connection + "proxy2"];
+				node3 = result.Source;
+				node4 = result.Target;
+			}
+			else
+			{
+				node3 = this.m_graph.CreateNode();
+				node4 = this.m_graph.CreateNode();
+				this.m_nodeIDs.Set(node3, i_connection + "proxy1");
+				this.m_nodeIDs.Set(node4, i_connection + "proxy2");
+				this.m_graph.SetSize(node3, 1.0, 1.0);
+				this.m_graph.SetSize(node4, 1.0, 1.0);
+				result = this.m_graph.CreateEdge(node3, node4);
+				this.m_edgesMap.Add(i_connection + "proxy1->" + i_connection + "proxy2", result);
+				this.m_sourcePortConstraints.Set(result, PortConstraint.Create(PortSide.East, true));
+				this.m_targetPortConstraints.Set(result, PortConstraint.Create(PortSide.West, true));
+				this.m_graph.SetSourcePointRel(result, new YPoint(5.5, -0.5));
+				this.m_graph.SetTargetPointRel(result, new YPoint(-8.5, -0.5));
+				this.m_parentNodeIDs.Set(node3, node2);
+				this.m_parentNodeIDs.Set(node4, node2);
+			}
+			double x = this.m_graph.GetX(node) + this.m_graph.GetWidth(node);
+			double y = this.m_oportOffsets[array2[0]][array2[1]] + this.m_graph.GetCenterY(node);
+			this.m_graph.SetLocation(node3, new YPoint(x, y));
+			double centerY = this.m_graph.GetCenterY(node);
+			double centerY2 = this.m_graph.GetCenterY(node2);
+			if (i_reset)
+			{
+				List<double> list = new List<double>();
+				foreach (double item in this.m_oportOffsets[array3[0]].Values)
+				{
+					list.Add(item);
+				}
+				// Source port offset re-expressed relative to the target group's centre.
+				double num = this.m_oportOffsets[array2[0]][array2[1]] + (centerY - centerY2);
+				int num2 = 0;
+				int num3 = -1;
+				int i = 0;
+				if (0 < list.Count)
+				{
+					do
+					{
+						// Same nudge as for in connections, applied to the target group's output
+						// offsets.
+						if (Math.Abs(num - list[i] + (double)num3 * (double)num2) < 10.0)
+						{
+							do
+							{
+								if (-1 == num3)
+								{
+									num3 = 1;
+									num2++;
+								}
+								else
+								{
+									num3 = -1;
+								}
+							}
+							while (Math.Abs(num - list[i] + (double)num3 * (double)num2) < 10.0);
+						}
+						i++;
+					}
+					while (i < list.Count);
+				}
+				this.m_oportOffsets[array3[0]][array3[1]] = (double)num3 * (double)num2 + num;
+			}
+			double x2 = this.m_graph.GetX(node2) + this.m_graph.GetWidth(node2);
+			double y2 = this.m_oportOffsets[array3[0]][array3[1]] + centerY2;
+			this.m_graph.SetLocation(node4, new YPoint(x2, y2));
+			if (i_route)
+			{
+				this.routeEdge(result);
+				this.m_connectionsOut[i_connection] = this.m_graph.GetPath(result);
+			}
+			return result;
+		}
+		result = null;
+		return result;
+	}
+
+	public void renameNode(string i_oldName, string i_newName)
+	{
+		Node key = this.m_nodes[i_oldName];
+		this.m_nodes.Remove(i_oldName);
+		this.m_nodes.Add(i_newName, key);
+		this.m_nodeIDs.Set(key, i_newName);
+		List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
+		foreach (KeyValuePair<string, Edge> keyValuePair in this.m_edgesMap)
+		{
+			// This is a plain substring match, so edge keys that only contain the old name as part
+			// of a longer name are renamed too. Proxy node IDs and the strings in m_edges are not
+			// updated.
+			if (keyValuePair.Key.Contains(i_oldName))
+			{
+				KeyValuePair<string, string> item = new KeyValuePair<string, string>(keyValuePair.Key, keyValuePair.Key.Replace(i_oldName, i_newName));
+				list.Add(item);
+			}
+		}
+		foreach (KeyValuePair<string, string> keyValuePair2 in list)
+		{
+			Edge edge = this.m_edgesMap[keyValuePair2.Key];
+			this.m_edgesMap.Remove(keyValuePair2.Key);
+			this.m_edgesMap.Add(keyValuePair2.Value, edge);
+		}
+		Dictionary<string, double> dictionary = this.m_oportOffsets[i_oldName];
+		Dictionary<string, double> dictionary2 = this.m_iportOffsets[i_oldName];
+		this.m_oportOffsets.Remove(i_oldName);
+		this.m_iportOffsets.Remove(i_oldName);
+		this.m_oportOffsets.Add(i_newName, dictionary);
+		this.m_iportOffsets.Add(i_newName, dictionary2);
+	}
+
+	private void setOPorts(string i_nodeName, string i_ports)
+	{
+		string[] array = i_ports.Split(new string[]
+		{
+			";"
+		}, StringSplitOptions.RemoveEmptyEntries);
+		// The offsets are replaced before the node check, so unknown names still get an empty
+		// table.
+		this.m_oportOffsets[i_nodeName] = new Dictionary<string, double>();
+		if (this.m_nodes.ContainsKey(i_nodeName))
+		{
+			Node node = this.m_nodes[i_nodeName];
+			double height = this.m_graph.GetHeight(node);
+			double width = this.m_graph.GetWidth(node);
+			// Ports start 35 below the top edge and are spaced 20 apart, stored relative to the
+			// centre. For a height of 100 the offsets are -15, 5, 25, ...
+			double num = 35.0 - height * 0.5;
+			int i = 0;
+			if (0 < array.Length)
+			{
+				do
+				{
+					this.m_oportOffsets[i_nodeName].Add(array[i], num);
+					num += 20.0;
+					i++;
+				}
+				while (i < array.Length);
+			}
+			IEdgeCursor outEdgeCursor = node.GetOutEdgeCursor();
+			if (outEdgeCursor.Ok)
+			{
+				do
+				{
+					string[] array2 = ((string)this.m_edges.Get(outEdgeCursor.Edge)).Split(new char[]
+					{
+						';'
+					})[0].Split(new char[]
+					{
+						'.'
+					});
+					if (this.m_oportOffsets.ContainsKey(array2[0]) && this.m_oportOffsets[array2[0]].ContainsKey(array2[1]))
+					{
+						this.m_graph.SetSourcePointRel(outEdgeCursor.Edge, new YPoint(width * 0.5 + 6.0, this.m_oportOffsets[array2[0]][array2[1]]));
+						this.routeEdge(outEdgeCursor.Edge);
+					}
+					outEdgeCursor.Next();
+				}
+				while (outEdgeCursor.Ok);
+			}
+		}
+	}
+
+	private void setIPorts(string i_nodeName, string i_ports)
+	{
+		string[] array = i_ports.Split(new string[]
+		{
+			";"
+		}, StringSplitOptions.RemoveEmptyEntries);
+		this.m_iportOffsets[i_nodeName] = new Dictionary<string, double>();
+		if (this.m_nodes.ContainsKey(i_nodeName))
+		{
+			Node node = this.m_nodes[i_nodeName];
+			double height = this.m_graph.GetHeight(node);
+			double width = this.m_graph.GetWidth(node);
+			double num = 35.0 - height * 0.5;
+			int i = 0;
+			if (0 < array.Length)
+			{
+				do
+				{
+					this.m_iportOffsets[i_nodeName].Add(array[i], num);
+					num += 20.0;
+					i++;
+				}
+				while (i < array.Length);
+			}
+			IEdgeCursor inEdgeCursor = node.GetInEdgeCursor();
+			if (inEdgeCursor.Ok)
+			{
+				double num2 = width * -0.5 - 6.0;
+				do
+				{
+					string[] array2 = ((string)this.m_edges.Get(inEdgeCursor.Edge)).Split(new char[]
+					{
+						';'
+					})[1].Split(new char[]
+					{
+						'.'
+					});
+					// Assumes every in-edge target port exists in the new list; otherwise the
+					// lookup throws.
+					this.m_graph.SetTargetPointRel(inEdgeCursor.Edge, new YPoint(num2, this.m_iportOffsets[array2[0]][array2[1]]));
+					this.routeEdge(inEdgeCursor.Edge);
+					inEdgeCursor.Next();
+				}
+				while (inEdgeCursor.Ok);
+			}
+		}
+	}
+
+	private void routeEdges(List<Edge> i_edges)
+	{
+		if (i_edges.Count > 0)
+		{
+			IEdgeMap edgeMap = this.m_graph.CreateEdgeMap();
+			foreach (Edge edge in i_edges)
+			{
+				if (edge != null)
+				{
+					edgeMap.Set(edge, true);
+				}
+			}
+			EdgeRouter edgeRouter = new EdgeRouter();
+			this.m_graph.AddDataProvider(edgeRouter.SelectedEdgesDpKey, edgeMap);
+			edgeRouter.PolylineRouting = (this.m_routingStyle != "Orthogonal");
+			edgeRouter.SphereOfAction = SphereOfAction.RouteSelectedEdges;
+			edgeRouter.Rerouting = true;
+			edgeRouter.DoLayout(this.m_graph);
+			this.m_graph.DisposeEdgeMap(edgeMap);
+		}
+	}
+
+	private List<Edge> updateInConnections()
+	{
+		List<string> list = new List<string>();
+		foreach (string text in this.m_iportOffsets.Keys)
+		{
+			// Expanded groups get their input offsets cleared, so that the nudging in
+			// updateInConnection rebuilds them from the connections.
+			if (this.m_nodes.ContainsKey(text) && this.m_groupKeys.GetBool(this.m_nodes[text]))
+			{
+				list.Add(text);
+			}
+		}
+		foreach (string text2 in list)
+		{
+			this.m_iportOffsets[text2] = new Dictionary<string, double>();
+		}
+		List<string> list2 = new List<string>(new List<string>());
+		List<Edge> list3 = new List<Edge>();
+		foreach (string text3 in new List<string>(this.m_connectionsIn.Keys))
+		{
+			if (!this.hasHiddenPart(text3))
+			{
+				// Only the first connection from each source port resets its offset; later ones
+				// reuse it.
+				int reset = (!list2.Contains(text3.Split(new char[]
+				{
+					';'
+				})[0])) ? 1 : 0;
+				list3.Add(this.updateInConnection(text3, reset != 0, false));
+				list2.Add(text3.Split(new char[]
+				{
+					';'
+				})[0]);
+			}
+		}
+		return list3;
+	}
+
+	private List<Edge> updateOutConnections()
+	{
+		List<string> list = new List<string>();
+		foreach (string text in this.m_oportOffsets.Keys)
+		{
+			if (this.m_nodes.ContainsKey(text) && this.m_groupKeys.GetBool(this.m_nodes[text]))
+			{
+				list.Add(text);
+			}
+		}
+		foreach (string text2 in list)
+		{
+			this.m_oportOffsets[text2] = new Dictionary<string, double>();
+		}
+		List<string> list2 = new List<string>(new List<string>());
+		List<Edge> list3 = new List<Edge>();
+		foreach (string text3 in new List<string>(this.m_connectionsOut.Keys))
+		{
+			if (!this.hasHiddenPart(text3))
+			{
+				// For outputs, the reset is keyed on the target port instead.
+				int reset = (!list2.Contains(text3.Split(new char[]
+				{
+					';'
+				})[1])) ? 1 : 0;
+				list3.Add(this.updateOutConnection(text3, reset != 0, false));
+				list2.Add(text3.Split(new char[]
+				{
+					';'
+				})[1]);
+			}
+		}
+		return list3;
+	}
+
+	private List<Edge> updateGroupEdges()
+	{
+		List<Edge> list = new List<Edge>();
+		foreach (KeyValuePair<string, Node> keyValuePair in this.m_subgraphs)
+		{
+			// Rerouting is needed when the collapse state changed, and always for expanded groups.
+			if (this.m_routingRequired.GetBool(keyValuePair.Value) || this.m_groupKeys.GetBool(keyValuePair.Value))
+			{
+				this.m_routingRequired.SetBool(keyValuePair.Value, false);
+				double width = this.m_graph.GetWidth(keyValuePair.Value);
+				IEdgeCursor inEdgeCursor = keyValuePair.Value.GetInEdgeCursor();
+				if (inEdgeCursor.Ok)
+				{
+					do
+					{
+						string text = this.m_edges.Get(inEdgeCursor.Edge).ToString();
+						string[] array = text.Split(new char[]
+						{
+							';'
+						})[1].Split(new char[]
+						{
+							'.'
+						});
+						if (this.m_iportOffsets.ContainsKey(array[0]) && this.m_iportOffsets[array[0]].ContainsKey(array[1]))
+						{
+							this.m_graph.SetTargetPointRel(inEdgeCursor.Edge, new YPoint(width * -0.5 - 6.0, this.m_iportOffsets[array[0]][array[1]]));
+						}
+						list.Add(inEdgeCursor.Edge);
+						inEdgeCursor.Next();
+					}
+					while (inEdgeCursor.Ok);
+				}
+				IEdgeCursor outEdgeCursor = keyValuePair.Value.GetOutEdgeCursor();
+				if (outEdgeCursor.Ok)
+				{
+					do
+					{
+						string[] array2 = ((string)this.m_edges.Get(outEdgeCursor.Edge)).Split(new char[]
+						{
+							';'
+						})[0].Split(new char[]
+						{
+							'.'
+						});
+						if (this.m_oportOffsets.ContainsKey(array2[0]) && this.m_oportOffsets[array2[0]].ContainsKey(array2[1]))
+						{
+							this.m_graph.SetSourcePointRel(outEdgeCursor.Edge, new YPoint(width * 0.5 + 6.0, this.m_oportOffsets[array2[0]][array2[1]]));
+						}
+						list.Add(outEdgeCursor.Edge);
+						outEdgeCursor.Next();
+					}
+					while (outEdgeCursor.Ok);
+				}
+			}
+		}
+		return list;
+	}
+
+	private void updatePortOffsets(string i_node, Dictionary<string, Dictionary<string, double>> io_ports)
+	{
+		// Only collapsed (non-group) nodes get the evenly spaced 35/20 offsets. Expanded groups
+		// keep the ones derived from connections.
+		if (!this.m_groupKeys.GetBool(this.m_nodes[i_node]))
+		{
+			double num = 35.0 - this.m_graph.GetHeight(this.m_nodes[i_node]) * 0.5;
+			Dictionary<string, double>.KeyCollection keys = io_ports[i_node].Keys;
+			Dictionary<string, double> dictionary = new Dictionary<string, double>();
+			foreach (string key in keys)
+			{
+				dictionary[key] = num;
+				num += 20.0;
+			}
+			io_ports[i_node] = dictionary;
+		}
+	}
+
+	/// <summary>
+	/// True when either endpoint of "a.x;b.y" is currently hidden. Unknown names give false.
+	/// </summary>
+	[return: MarshalAs(UnmanagedType.U1)]
+	private bool hasHiddenPart(string i_connection)
+	{
+		bool result = false;
+		string[] array = i_connection.Split(new char[]
+		{
+			';'
+		});
+		string[] array2 = array[0].Split(new char[]
+		{
+			'.'
+		});
+		string[] array3 = array[1].Split(new char[]
+		{
+			'.'
+		});
+		if (this.m_nodes.ContainsKey(array2[0]) && this.m_nodes.ContainsKey(array3[0]))
+		{
+			Node i_node = this.m_nodes[array2[0]];
+			Node i_node2 = this.m_nodes[array3[0]];
+			INodeCursor nodeCursor = this.m_hider.HiddenNodes();
+			if (nodeCursor.Ok)
+			{
+				while (!result)
+				{
+					if (nodeCursor.Node != i_node && nodeCursor.Node != i_node2)
+					{
+						nodeCursor.Next();
+					}
+					else
+					{
+						result = true;
+					}
+					if (!nodeCursor.Ok)
+					{
+						break;
+					}
+				}
+			}
+		}
+		return result;
+	}
+
+	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+	{
+		if (disposing)
+		{
+			this.disposeMaps();
+		}
+	}
+
+	public void Dispose()
+	{
+		this.Dispose(true);
+		GC.SuppressFinalize(this);
+	}
+}
