@@ -246,20 +246,17 @@ public class YFilesDataflowWrapperManaged : IDisposable
 			this.addChannel(lazyEdge);
 		}
 		this.m_layouter.LayoutMode = LayoutMode.FromScratch;
-		// The style strings are not mapped one to one: "Orthogonal" gives Polyline, "Octilinear"
-		// gives Orthogonal, and anything else gives Octilinear. layoutNodes uses a different
-		// mapping.
 		if (this.m_routingStyle == "Orthogonal")
-		{
-			this.m_layouter.EdgeLayoutDescriptor.RoutingStyle.DefaultEdgeRoutingStyle = EdgeRoutingStyle.Polyline;
-		}
-		else if (this.m_routingStyle == "Octilinear")
 		{
 			this.m_layouter.EdgeLayoutDescriptor.RoutingStyle.DefaultEdgeRoutingStyle = EdgeRoutingStyle.Orthogonal;
 		}
-		else
+		else if (this.m_routingStyle == "Octilinear")
 		{
 			this.m_layouter.EdgeLayoutDescriptor.RoutingStyle.DefaultEdgeRoutingStyle = EdgeRoutingStyle.Octilinear;
+		}
+		else
+		{
+			this.m_layouter.EdgeLayoutDescriptor.RoutingStyle.DefaultEdgeRoutingStyle = EdgeRoutingStyle.Polyline;
 		}
 		this.m_layouter.LayoutOrientation = LayoutOrientation.LeftToRight;
 		this.m_layouter.RecursiveGroupLayering = false;

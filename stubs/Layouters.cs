@@ -1,4 +1,5 @@
 // Stand-in for the commercial layout library's layouters and edge router: only the members that src/ calls.
+using System.Linq;
 using yWorks.yFiles.Layout.Hierarchic.Incremental;
 using yWorks.yFiles.Layout.Router;
 
@@ -33,8 +34,13 @@ namespace yWorks.yFiles.Layout.Hierarchic
 
 		public EdgeLayoutDescriptor EdgeLayoutDescriptor { get; } = new EdgeLayoutDescriptor();
 
+		/// <summary>
+		/// Lays out the nodes now in the graph from scratch and routes every edge in the default style.
+		/// </summary>
 		public void DoLayout(DefaultLayoutGraph graph)
 		{
+			MsaglBridge.Layered(graph);
+			MsaglBridge.Route(graph, graph.Edges, this.EdgeLayoutDescriptor.RoutingStyle.DefaultEdgeRoutingStyle);
 		}
 	}
 }
@@ -107,8 +113,12 @@ namespace yWorks.yFiles.Layout.Router.Polyline
 
 		public bool Rerouting { get; set; }
 
+		/// <summary>
+		/// Reroutes the edges flagged under SelectedEdgesDpKey; nodes and other edges stay as they are.
+		/// </summary>
 		public void DoLayout(DefaultLayoutGraph graph)
 		{
+			MsaglBridge.Route(graph, graph.Edges.Where(edge => graph.IsFlagged(this.SelectedEdgesDpKey, edge)).ToList(), this.PolylineRouting ? EdgeRoutingStyle.Polyline : EdgeRoutingStyle.Orthogonal);
 		}
 	}
 }
