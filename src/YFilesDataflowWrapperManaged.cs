@@ -123,7 +123,7 @@ public class YFilesDataflowWrapperManaged : IDisposable
 		this.m_nodeIDs.Set(node, i_name);
 		this.m_insets.Set(node, new Insets(40.0, 50.0, 30.0, 50.0));
 		this.m_groupKeys.SetBool(node, true);
-		this.m_collapsed.SetBool(node, true);
+		this.m_collapsed.SetBool(node, false);
 		this.m_routingRequired.SetBool(node, false);
 		this.m_nodes.Add(i_name, node);
 		this.m_subgraphs.Add(i_name, node);
