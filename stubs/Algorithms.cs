@@ -230,13 +230,10 @@ namespace yWorks.yFiles.Algorithms.Util
 			if (this.m_hiddenNodes.Remove(node))
 			{
 				this.m_graph.Add(node);
-				foreach (Edge edge in unhideEdges ? this.m_hiddenEdges.ToList() : new List<Edge>())
+				foreach (Edge edge in this.m_hiddenEdges.Where(edge => unhideEdges && this.m_graph.Contains(edge.Source) && this.m_graph.Contains(edge.Target)).ToList())
 				{
-					if (this.m_graph.Contains(edge.Source) && this.m_graph.Contains(edge.Target))
-					{
-						this.m_hiddenEdges.Remove(edge);
-						this.m_graph.Add(edge);
-					}
+					this.m_hiddenEdges.Remove(edge);
+					this.m_graph.Add(edge);
 				}
 			}
 		}

@@ -21,12 +21,17 @@ namespace yWorks.yFiles.Layout
 
 	public class PortConstraint
 	{
+		private PortConstraint(bool strong)
+		{
+			this.Strong = strong;
+		}
+
 		// A strong constraint keeps the edge's end point where it was set.
-		internal bool Strong { get; private set; }
+		internal bool Strong { get; }
 
 		public static PortConstraint Create(PortSide side, bool strong)
 		{
-			return new PortConstraint { Strong = strong };
+			return new PortConstraint(strong);
 		}
 	}
 

@@ -31,12 +31,9 @@ namespace yWorks.yFiles.Layout
 		/// </summary>
 		internal static void Layered(DefaultLayoutGraph graph)
 		{
-			if (graph.Nodes.Count == 0)
-			{
-				return;
-			}
 			Dictionary<Node, Node> parents = graph.Nodes.ToDictionary(node => node, graph.GetParent);
 			GeometryGraph msagl = new GeometryGraph();
+			// Msagl's layout of clusters throws unless each cluster has UserData.
 			msagl.RootCluster.UserData = graph;
 			Dictionary<Node, MsaglNode> shapes = new Dictionary<Node, MsaglNode>();
 			foreach (Node node in graph.Nodes)
