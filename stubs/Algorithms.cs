@@ -15,6 +15,10 @@ namespace yWorks.yFiles.Algorithms
 		// Upper-left corner and size.
 		internal double X, Y, Width, Height;
 
+		internal Node()
+		{
+		}
+
 		public IEdgeCursor GetOutEdgeCursor()
 		{
 			return new ListCursor(this.OutEdges);
