@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
 using System.Threading;
 using yWorks.yFiles.Algorithms;
 using yWorks.yFiles.Algorithms.Geometry;
@@ -225,6 +226,8 @@ public class YFilesDataflowWrapperManaged : IDisposable
 	public void removeChannel(string i_name)
 	{
 		Edge path = null;
+		// A channel that still waits for an endpoint is dropped too, so layout() doesn't add it.
+		this.m_lazyEdges.Remove(i_name);
 		this.m_edgesMap.TryGetValue(i_name, out path);
 		if (path != null)
 		{
@@ -272,17 +275,17 @@ public class YFilesDataflowWrapperManaged : IDisposable
 		GraphTransformer.Translate(this.m_graph, -boundingBox.MinX, -boundingBox.MinY);
 		foreach (string i in new List<string>(this.m_connectionsIn.Keys))
 		{
-			if (!this.hasHiddenPart(i))
+			if (!this.hasHiddenPart(i) && this.m_edgesMap.ContainsKey(i + "proxy1->" + i + "proxy2"))
 			{
-				// Only connections whose endpoints are both visible have a current proxy edge.
-				// Others keep the path from an earlier run.
+				// Only connections whose endpoints are both known and visible have a current proxy
+				// edge. Others keep the path from an earlier run.
 				Edge edge = this.m_edgesMap[i + "proxy1->" + i + "proxy2"];
 				this.m_connectionsIn[i] = this.m_graph.GetPath(edge);
 			}
 		}
 		foreach (string i2 in new List<string>(this.m_connectionsOut.Keys))
 		{
-			if (!this.hasHiddenPart(i2))
+			if (!this.hasHiddenPart(i2) && this.m_edgesMap.ContainsKey(i2 + "proxy1->" + i2 + "proxy2"))
 			{
 				Edge edge2 = this.m_edgesMap[i2 + "proxy1->" + i2 + "proxy2"];
 				this.m_connectionsOut[i2] = this.m_graph.GetPath(edge2);
@@ -324,8 +327,19 @@ public class YFilesDataflowWrapperManaged : IDisposable
 		this.m_graph.DisposeNodeMap(nodeMap);
 		Rectangle boundingBox = this.m_graph.GetBoundingBox();
 		GraphTransformer.Translate(this.m_graph, -boundingBox.MinX, -boundingBox.MinY);
-		// Port offsets are refreshed after the move so that proxies follow the new positions.
+		// Port offsets are refreshed after the move so that proxies follow the new positions, and
+		// the connection paths are read again from the rerouted proxies.
 		this.updateSubGraphConnections();
+		foreach (Dictionary<string, YPointPath> connections in new Dictionary<string, YPointPath>[] { this.m_connectionsIn, this.m_connectionsOut })
+		{
+			foreach (string i in new List<string>(connections.Keys))
+			{
+				if (!this.hasHiddenPart(i) && this.m_edgesMap.ContainsKey(i + "proxy1->" + i + "proxy2"))
+				{
+					connections[i] = this.m_graph.GetPath(this.m_edgesMap[i + "proxy1->" + i + "proxy2"]);
+				}
+			}
+		}
 	}
 
 	public YPointPath getEdge(string i_name)
@@ -727,15 +741,26 @@ public class YFilesDataflowWrapperManaged : IDisposable
 		this.m_nodes.Remove(i_oldName);
 		this.m_nodes.Add(i_newName, key);
 		this.m_nodeIDs.Set(key, i_newName);
+		if (this.m_subgraphs.Remove(i_oldName))
+		{
+			this.m_subgraphs.Add(i_newName, key);
+		}
+		foreach (Node node in this.m_nodes.Values)
+		{
+			if (i_oldName.Equals(this.m_parentNodeIDs.Get(node)))
+			{
+				this.m_parentNodeIDs.Set(node, i_newName);
+			}
+		}
+		// A node name stands at the start of a key, after ';' or after "->", and is followed by
+		// '.'; only such whole names are renamed. Proxy node IDs are not updated.
+		string pattern = "(?<=^|;|->)" + Regex.Escape(i_oldName) + "(?=\\.)";
 		List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
 		foreach (KeyValuePair<string, Edge> keyValuePair in this.m_edgesMap)
 		{
-			// This is a plain substring match, so edge keys that only contain the old name as part
-			// of a longer name are renamed too. Proxy node IDs and the strings in m_edges are not
-			// updated.
-			if (keyValuePair.Key.Contains(i_oldName))
+			if (Regex.IsMatch(keyValuePair.Key, pattern))
 			{
-				KeyValuePair<string, string> item = new KeyValuePair<string, string>(keyValuePair.Key, keyValuePair.Key.Replace(i_oldName, i_newName));
+				KeyValuePair<string, string> item = new KeyValuePair<string, string>(keyValuePair.Key, Regex.Replace(keyValuePair.Key, pattern, (Match match) => i_newName));
 				list.Add(item);
 			}
 		}
@@ -744,6 +769,26 @@ public class YFilesDataflowWrapperManaged : IDisposable
 			Edge edge = this.m_edgesMap[keyValuePair2.Key];
 			this.m_edgesMap.Remove(keyValuePair2.Key);
 			this.m_edgesMap.Add(keyValuePair2.Value, edge);
+			if (this.m_edges.Get(edge) != null)
+			{
+				this.m_edges.Set(edge, keyValuePair2.Value);
+			}
+		}
+		foreach (Dictionary<string, YPointPath> connections in new Dictionary<string, YPointPath>[] { this.m_connectionsIn, this.m_connectionsOut })
+		{
+			foreach (string text in new List<string>(connections.Keys))
+			{
+				if (Regex.IsMatch(text, pattern))
+				{
+					YPointPath path = connections[text];
+					connections.Remove(text);
+					connections.Add(Regex.Replace(text, pattern, (Match match) => i_newName), path);
+				}
+			}
+		}
+		for (int i = 0; i < this.m_lazyEdges.Count; i++)
+		{
+			this.m_lazyEdges[i] = Regex.Replace(this.m_lazyEdges[i], pattern, (Match match) => i_newName);
 		}
 		Dictionary<string, double> dictionary = this.m_oportOffsets[i_oldName];
 		Dictionary<string, double> dictionary2 = this.m_iportOffsets[i_oldName];
@@ -842,10 +887,11 @@ public class YFilesDataflowWrapperManaged : IDisposable
 					{
 						'.'
 					});
-					// Assumes every in-edge target port exists in the new list; otherwise the
-					// lookup throws.
-					this.m_graph.SetTargetPointRel(inEdgeCursor.Edge, new YPoint(num2, this.m_iportOffsets[array2[0]][array2[1]]));
-					this.routeEdge(inEdgeCursor.Edge);
+					if (this.m_iportOffsets.ContainsKey(array2[0]) && this.m_iportOffsets[array2[0]].ContainsKey(array2[1]))
+					{
+						this.m_graph.SetTargetPointRel(inEdgeCursor.Edge, new YPoint(num2, this.m_iportOffsets[array2[0]][array2[1]]));
+						this.routeEdge(inEdgeCursor.Edge);
+					}
 					inEdgeCursor.Next();
 				}
 				while (inEdgeCursor.Ok);

@@ -86,6 +86,7 @@ public class GroupTests
 	{
 		YFilesDataflowWrapperManaged wrapper = Diagram();
 		wrapper.addConnection("G.in1;s2.in1", true);
+		wrapper.addConnection("G.in1;later.in1", true);
 		wrapper.layout();
 		Rectangle2D.Double group = wrapper.getNode("G"), s1 = wrapper.getNode("s1"), s2 = wrapper.getNode("s2");
 		(double inOffset, double outOffset) = Offsets(wrapper, "G");
@@ -108,5 +109,16 @@ public class GroupTests
 		Assert.Equal((s2.X + s2.Width + 6.0, s2.Y + 15.0), End(wrapper.getConnectionPath("s2.out1;G.out1", false), 0));
 		wrapper.removeConnection("s2.out1;G.out1");
 		Assert.Empty(wrapper.getConnectionPath("s2.out1;G.out1", false).Points);
+
+		wrapper.setNodePos("s1", s1.X, s1.Y + 40.0);
+		wrapper.layoutNodes("ext");
+		s1 = wrapper.getNode("s1");
+		Assert.Equal((s1.X - 6.0, s1.Y + 35.0), End(wrapper.getConnectionPath("G.in1;s1.in1", true), -1));
+		wrapper.renameNode("G", "K");
+		wrapper.renameNode("s1", "t1");
+		wrapper.layout();
+		AssertEncloses(wrapper, "K", "t1", "s2", "H");
+		Rectangle2D.Double t1 = wrapper.getNode("t1");
+		Assert.Equal((t1.X - 6.0, t1.Y + 35.0), End(wrapper.getConnectionPath("K.in1;t1.in1", true), -1));
 	}
 }
