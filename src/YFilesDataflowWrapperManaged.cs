@@ -104,6 +104,11 @@ public class YFilesDataflowWrapperManaged : IDisposable
 
 	public void addStation(string i_name, string i_parent, double i_width, double i_height)
 	{
+		// A duplicate name throws before the graph gets a node that no name reaches.
+		if (this.m_nodes.ContainsKey(i_name))
+		{
+			throw new ArgumentException("A node named " + i_name + " exists already.", "i_name");
+		}
 		Node node = this.m_graph.CreateNode();
 		this.m_graph.SetSize(node, new YDimension(i_width, i_height));
 		this.m_nodes.Add(i_name, node);
@@ -120,6 +125,11 @@ public class YFilesDataflowWrapperManaged : IDisposable
 
 	public void addGraph(string i_name, string i_parent, double i_width, double i_height)
 	{
+		// A duplicate name throws before the graph gets a node that no name reaches.
+		if (this.m_nodes.ContainsKey(i_name))
+		{
+			throw new ArgumentException("A node named " + i_name + " exists already.", "i_name");
+		}
 		Node node = this.m_graph.CreateNode();
 		this.m_nodeIDs.Set(node, i_name);
 		this.m_insets.Set(node, new Insets(40.0, 50.0, 30.0, 50.0));

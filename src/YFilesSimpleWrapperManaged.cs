@@ -22,12 +22,14 @@ public class YFilesSimpleWrapperManaged {
     }
  
     public void addNode(string i_name) {
+        // A duplicate name throws before the graph gets a node that no name reaches.
+        if (this.m_nodes.ContainsKey(i_name)) {
+            throw new System.ArgumentException("A node named " + i_name + " exists already.", "i_name");
+        }
         yWorks.yFiles.Algorithms.Node v = this.m_graph.CreateNode();
         // Every new node starts as a 60 by 40 box until setNodeSize changes it.
         this.m_graph.SetSize(v, new yWorks.yFiles.Algorithms.Geometry.YDimension(60d, 40d));
         this.m_nodeIDs.Set(v, i_name);
-        // Add throws on a duplicate name, but only after the node is already in the graph, which
-        // then keeps an unnamed extra node.
         this.m_nodes.Add(i_name, v);
     }
  
@@ -51,6 +53,9 @@ public class YFilesSimpleWrapperManaged {
         string targetName = terms[1];
         yWorks.yFiles.Algorithms.Node source = this.m_nodes[sourceName];
         yWorks.yFiles.Algorithms.Node target = this.m_nodes[targetName];
+        if (this.m_edgesMap.ContainsKey(i_name)) {
+            throw new System.ArgumentException("An edge named " + i_name + " exists already.", "i_name");
+        }
         yWorks.yFiles.Algorithms.Edge edge = this.m_graph.CreateEdge(source, target);
         this.m_edgesMap.Add(i_name, edge);
     }
