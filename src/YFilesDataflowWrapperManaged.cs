@@ -65,8 +65,7 @@ public class YFilesDataflowWrapperManaged : IDisposable
 
 	public YFilesDataflowWrapperManaged()
 	{
-		DefaultLayoutGraph defaultLayoutGraph = new DefaultLayoutGraph();
-		this.m_graph = defaultLayoutGraph;
+		this.m_graph = new DefaultLayoutGraph();
 		this.m_sourcePortConstraints = this.m_graph.CreateEdgeMap();
 		this.m_targetPortConstraints = this.m_graph.CreateEdgeMap();
 		this.m_edges = this.m_graph.CreateEdgeMap();
@@ -412,8 +411,7 @@ public class YFilesDataflowWrapperManaged : IDisposable
 		Node node = this.m_nodes[i_name];
 		// A collapsed subgraph is laid out as a plain node, so the group flag is the opposite of
 		// the collapse state.
-		byte b = (byte)(!i_collapse ? 1 : 0);
-		this.m_groupKeys.SetBool(node, b != 0);
+		this.m_groupKeys.SetBool(node, !i_collapse);
 		// Flags the group for rerouting only when the state actually changes; updateGroupEdges
 		// clears the flag.
 		if (this.m_collapsed.GetBool(node) != i_collapse)
@@ -600,7 +598,7 @@ public class YFilesDataflowWrapperManaged : IDisposable
 						// +1 (21), ... until 20 + 5 gives 25 at step 5; 40 is then 15 away, so the
 						// result is 25. Existing offsets are compared one at a time, so a step
 						// taken for a later entry can land near an earlier one.
-						if (Math.Abs(num - list[i] + (double)num3 * (double)num2) < 10.0)
+						if (Math.Abs(num - list[i] + num3 * num2) < 10.0)
 						{
 							do
 							{
@@ -614,7 +612,7 @@ public class YFilesDataflowWrapperManaged : IDisposable
 									num3 = -1;
 								}
 							}
-							while (Math.Abs(num - list[i] + (double)num3 * (double)num2) < 10.0);
+							while (Math.Abs(num - list[i] + num3 * num2) < 10.0);
 						}
 						i++;
 					}
@@ -622,7 +620,7 @@ public class YFilesDataflowWrapperManaged : IDisposable
 				}
 				// Reached only on a reset; otherwise the offset already stored for this port is
 				// reused, which keeps several connections from the same group port on one offset.
-				this.m_iportOffsets[array2[0]][array2[1]] = (double)num3 * (double)num2 + num;
+				this.m_iportOffsets[array2[0]][array2[1]] = num3 * num2 + num;
 			}
 			double x2 = this.m_graph.GetX(node);
 			double y2 = this.m_iportOffsets[array2[0]][array2[1]] + this.m_graph.GetCenterY(node);
@@ -634,8 +632,7 @@ public class YFilesDataflowWrapperManaged : IDisposable
 			}
 			return result;
 		}
-		result = null;
-		return result;
+		return null;
 	}
 
 	/// <summary>
@@ -709,7 +706,7 @@ public class YFilesDataflowWrapperManaged : IDisposable
 					{
 						// Same nudge as for in connections, applied to the target group's output
 						// offsets.
-						if (Math.Abs(num - list[i] + (double)num3 * (double)num2) < 10.0)
+						if (Math.Abs(num - list[i] + num3 * num2) < 10.0)
 						{
 							do
 							{
@@ -723,13 +720,13 @@ public class YFilesDataflowWrapperManaged : IDisposable
 									num3 = -1;
 								}
 							}
-							while (Math.Abs(num - list[i] + (double)num3 * (double)num2) < 10.0);
+							while (Math.Abs(num - list[i] + num3 * num2) < 10.0);
 						}
 						i++;
 					}
 					while (i < list.Count);
 				}
-				this.m_oportOffsets[array3[0]][array3[1]] = (double)num3 * (double)num2 + num;
+				this.m_oportOffsets[array3[0]][array3[1]] = num3 * num2 + num;
 			}
 			double x2 = this.m_graph.GetX(node2) + this.m_graph.GetWidth(node2);
 			double y2 = this.m_oportOffsets[array3[0]][array3[1]] + centerY2;
@@ -741,8 +738,7 @@ public class YFilesDataflowWrapperManaged : IDisposable
 			}
 			return result;
 		}
-		result = null;
-		return result;
+		return null;
 	}
 
 	public void renameNode(string i_oldName, string i_newName)
@@ -770,8 +766,7 @@ public class YFilesDataflowWrapperManaged : IDisposable
 		{
 			if (Regex.IsMatch(keyValuePair.Key, pattern))
 			{
-				KeyValuePair<string, string> item = new KeyValuePair<string, string>(keyValuePair.Key, Regex.Replace(keyValuePair.Key, pattern, (Match match) => i_newName));
-				list.Add(item);
+				list.Add(new KeyValuePair<string, string>(keyValuePair.Key, Regex.Replace(keyValuePair.Key, pattern, (Match match) => i_newName)));
 			}
 		}
 		foreach (KeyValuePair<string, string> keyValuePair2 in list)
@@ -947,7 +942,7 @@ public class YFilesDataflowWrapperManaged : IDisposable
 		{
 			this.m_iportOffsets[text2] = new Dictionary<string, double>();
 		}
-		List<string> list2 = new List<string>(new List<string>());
+		List<string> list2 = new List<string>();
 		List<Edge> list3 = new List<Edge>();
 		foreach (string text3 in new List<string>(this.m_connectionsIn.Keys))
 		{
@@ -955,11 +950,11 @@ public class YFilesDataflowWrapperManaged : IDisposable
 			{
 				// Only the first connection from each source port resets its offset; later ones
 				// reuse it.
-				int reset = (!list2.Contains(text3.Split(new char[]
+				bool reset = !list2.Contains(text3.Split(new char[]
 				{
 					';'
-				})[0])) ? 1 : 0;
-				list3.Add(this.updateInConnection(text3, reset != 0, false));
+				})[0]);
+				list3.Add(this.updateInConnection(text3, reset, false));
 				list2.Add(text3.Split(new char[]
 				{
 					';'
@@ -983,18 +978,18 @@ public class YFilesDataflowWrapperManaged : IDisposable
 		{
 			this.m_oportOffsets[text2] = new Dictionary<string, double>();
 		}
-		List<string> list2 = new List<string>(new List<string>());
+		List<string> list2 = new List<string>();
 		List<Edge> list3 = new List<Edge>();
 		foreach (string text3 in new List<string>(this.m_connectionsOut.Keys))
 		{
 			if (!this.hasHiddenPart(text3))
 			{
 				// For outputs, the reset is keyed on the target port instead.
-				int reset = (!list2.Contains(text3.Split(new char[]
+				bool reset = !list2.Contains(text3.Split(new char[]
 				{
 					';'
-				})[1])) ? 1 : 0;
-				list3.Add(this.updateOutConnection(text3, reset != 0, false));
+				})[1]);
+				list3.Add(this.updateOutConnection(text3, reset, false));
 				list2.Add(text3.Split(new char[]
 				{
 					';'
@@ -1019,8 +1014,7 @@ public class YFilesDataflowWrapperManaged : IDisposable
 				{
 					do
 					{
-						string text = this.m_edges.Get(inEdgeCursor.Edge).ToString();
-						string[] array = text.Split(new char[]
+						string[] array = this.m_edges.Get(inEdgeCursor.Edge).ToString().Split(new char[]
 						{
 							';'
 						})[1].Split(new char[]
@@ -1069,9 +1063,8 @@ public class YFilesDataflowWrapperManaged : IDisposable
 		if (!this.m_groupKeys.GetBool(this.m_nodes[i_node]))
 		{
 			double num = 35.0 - this.m_graph.GetHeight(this.m_nodes[i_node]) * 0.5;
-			Dictionary<string, double>.KeyCollection keys = io_ports[i_node].Keys;
 			Dictionary<string, double> dictionary = new Dictionary<string, double>();
-			foreach (string key in keys)
+			foreach (string key in io_ports[i_node].Keys)
 			{
 				dictionary[key] = num;
 				num += 20.0;
