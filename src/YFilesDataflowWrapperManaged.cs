@@ -147,13 +147,13 @@ public class YFilesDataflowWrapperManaged : IDisposable
 
 	public Rectangle2D.Double getNode(string i_name)
 	{
-		Rectangle2D.Double @double = new Rectangle2D.Double();
+		Rectangle2D.Double rectangle = new Rectangle2D.Double();
 		if (this.m_nodes.ContainsKey(i_name))
 		{
 			Node node = this.m_nodes[i_name];
-			@double = new Rectangle2D.Double(this.m_graph.GetX(node), this.m_graph.GetY(node), this.m_graph.GetSize(node).Width, this.m_graph.GetSize(node).Height);
+			rectangle = new Rectangle2D.Double(this.m_graph.GetX(node), this.m_graph.GetY(node), this.m_graph.GetSize(node).Width, this.m_graph.GetSize(node).Height);
 		}
-		return @double;
+		return rectangle;
 	}
 
 	public void removeNode(string i_name)
@@ -194,33 +194,33 @@ public class YFilesDataflowWrapperManaged : IDisposable
 	/// </summary>
 	public void addChannel(string i_name)
 	{
-		string[] array = i_name.Split(new char[]
+		string[] terms = i_name.Split(new char[]
 		{
 			';'
 		});
-		string[] array2 = array[0].Split(new char[]
+		string[] sourceTerms = terms[0].Split(new char[]
 		{
 			'.'
 		});
-		string[] array3 = array[1].Split(new char[]
+		string[] targetTerms = terms[1].Split(new char[]
 		{
 			'.'
 		});
-		if (this.m_nodes.ContainsKey(array2[0]) && this.m_nodes.ContainsKey(array3[0]) && this.m_graph.Contains(this.m_nodes[array2[0]]) && this.m_graph.Contains(this.m_nodes[array3[0]]))
+		if (this.m_nodes.ContainsKey(sourceTerms[0]) && this.m_nodes.ContainsKey(targetTerms[0]) && this.m_graph.Contains(this.m_nodes[sourceTerms[0]]) && this.m_graph.Contains(this.m_nodes[targetTerms[0]]))
 		{
 			if (!this.m_edgesMap.ContainsKey(i_name))
 			{
-				Edge edge = this.m_graph.CreateEdge(this.m_nodes[array2[0]], this.m_nodes[array3[0]]);
+				Edge edge = this.m_graph.CreateEdge(this.m_nodes[sourceTerms[0]], this.m_nodes[targetTerms[0]]);
 				this.m_edges.Set(edge, i_name);
 				this.m_edgesMap.Add(i_name, edge);
 				this.m_sourcePortConstraints.Set(edge, PortConstraint.Create(PortSide.East, true));
 				this.m_targetPortConstraints.Set(edge, PortConstraint.Create(PortSide.West, true));
 				// Ends sit 6 units outside each node's border: for a width of 100 the source point
 				// is at x = +56 from the centre, and the target point is at x = -56.
-				double num = this.m_graph.GetWidth(this.m_nodes[array2[0]]) * 0.5 + 6.0;
-				double num2 = this.m_graph.GetWidth(this.m_nodes[array3[0]]) * 0.5 + 6.0;
-				this.m_graph.SetSourcePointRel(edge, new YPoint(num, this.m_oportOffsets[array2[0]][array2[1]]));
-				this.m_graph.SetTargetPointRel(edge, new YPoint(-num2, this.m_iportOffsets[array3[0]][array3[1]]));
+				double sourceDistance = this.m_graph.GetWidth(this.m_nodes[sourceTerms[0]]) * 0.5 + 6.0;
+				double targetDistance = this.m_graph.GetWidth(this.m_nodes[targetTerms[0]]) * 0.5 + 6.0;
+				this.m_graph.SetSourcePointRel(edge, new YPoint(sourceDistance, this.m_oportOffsets[sourceTerms[0]][sourceTerms[1]]));
+				this.m_graph.SetTargetPointRel(edge, new YPoint(-targetDistance, this.m_iportOffsets[targetTerms[0]][targetTerms[1]]));
 				// A channel that is added drops out of the pending list. Removing an absent name
 				// from a List is a no-op.
 				this.m_lazyEdges.Remove(i_name);
@@ -234,17 +234,17 @@ public class YFilesDataflowWrapperManaged : IDisposable
 
 	public void removeChannel(string i_name)
 	{
-		Edge path = null;
+		Edge edge = null;
 		// A channel that still waits for an endpoint is dropped too, so layout() doesn't add it.
 		this.m_lazyEdges.Remove(i_name);
-		this.m_edgesMap.TryGetValue(i_name, out path);
-		if (path != null)
+		this.m_edgesMap.TryGetValue(i_name, out edge);
+		if (edge != null)
 		{
-			if (this.m_graph.Contains(path))
+			if (this.m_graph.Contains(edge))
 			{
-				this.m_graph.RemoveEdge(path);
+				this.m_graph.RemoveEdge(edge);
 			}
-			this.m_edges.Set(path, null);
+			this.m_edges.Set(edge, null);
 			this.m_edgesMap.Remove(i_name);
 		}
 	}
@@ -282,29 +282,29 @@ public class YFilesDataflowWrapperManaged : IDisposable
 		// Shift the graph so that its bounding box starts at (0,0). Connection paths are read
 		// after this, so they match the shifted coordinates.
 		GraphTransformer.Translate(this.m_graph, -boundingBox.MinX, -boundingBox.MinY);
-		foreach (string i in new List<string>(this.m_connectionsIn.Keys))
+		foreach (string connection in new List<string>(this.m_connectionsIn.Keys))
 		{
-			if (!this.hasHiddenPart(i) && this.m_edgesMap.ContainsKey(i + "proxy1->" + i + "proxy2"))
+			if (!this.hasHiddenPart(connection) && this.m_edgesMap.ContainsKey(connection + "proxy1->" + connection + "proxy2"))
 			{
 				// Only connections whose endpoints are both known and visible have a current proxy
 				// edge. Others keep the path from an earlier run.
-				Edge edge = this.m_edgesMap[i + "proxy1->" + i + "proxy2"];
-				this.m_connectionsIn[i] = this.m_graph.GetPath(edge);
+				Edge edge = this.m_edgesMap[connection + "proxy1->" + connection + "proxy2"];
+				this.m_connectionsIn[connection] = this.m_graph.GetPath(edge);
 			}
 		}
-		foreach (string i2 in new List<string>(this.m_connectionsOut.Keys))
+		foreach (string connection in new List<string>(this.m_connectionsOut.Keys))
 		{
-			if (!this.hasHiddenPart(i2) && this.m_edgesMap.ContainsKey(i2 + "proxy1->" + i2 + "proxy2"))
+			if (!this.hasHiddenPart(connection) && this.m_edgesMap.ContainsKey(connection + "proxy1->" + connection + "proxy2"))
 			{
-				Edge edge2 = this.m_edgesMap[i2 + "proxy1->" + i2 + "proxy2"];
-				this.m_connectionsOut[i2] = this.m_graph.GetPath(edge2);
+				Edge edge = this.m_edgesMap[connection + "proxy1->" + connection + "proxy2"];
+				this.m_connectionsOut[connection] = this.m_graph.GetPath(edge);
 			}
 		}
 	}
 
 	public void layoutNodes(string i_nodes)
 	{
-		string[] array = i_nodes.Split(new string[]
+		string[] names = i_nodes.Split(new string[]
 		{
 			";"
 		}, StringSplitOptions.RemoveEmptyEntries);
@@ -322,18 +322,18 @@ public class YFilesDataflowWrapperManaged : IDisposable
 			partialLayouter.EdgeRoutingStrategy = EdgeRoutingStrategy.Automatic;
 			break;
 		}
-		INodeMap nodeMap = this.m_graph.CreateNodeMap();
+		INodeMap partialNodes = this.m_graph.CreateNodeMap();
 		// PartialLayouter moves only the nodes flagged here. Each listed name must be a known
 		// node, or the indexer throws.
-		this.m_graph.AddDataProvider(PartialLayouter.PartialNodesDpKey, nodeMap);
-		for (int i = 0; i < array.Length; i++)
+		this.m_graph.AddDataProvider(PartialLayouter.PartialNodesDpKey, partialNodes);
+		for (int i = 0; i < names.Length; i++)
 		{
-			string index = array[i];
-			nodeMap.Set(this.m_nodes[index], true);
+			string name = names[i];
+			partialNodes.Set(this.m_nodes[name], true);
 		}
 		partialLayouter.DoLayout(this.m_graph);
 		this.m_graph.RemoveDataProvider(PartialLayouter.PartialNodesDpKey);
-		this.m_graph.DisposeNodeMap(nodeMap);
+		this.m_graph.DisposeNodeMap(partialNodes);
 		Rectangle boundingBox = this.m_graph.GetBoundingBox();
 		GraphTransformer.Translate(this.m_graph, -boundingBox.MinX, -boundingBox.MinY);
 		// Port offsets are refreshed after the move so that proxies follow the new positions, and
@@ -341,11 +341,11 @@ public class YFilesDataflowWrapperManaged : IDisposable
 		this.updateSubGraphConnections();
 		foreach (Dictionary<string, YPointPath> connections in new Dictionary<string, YPointPath>[] { this.m_connectionsIn, this.m_connectionsOut })
 		{
-			foreach (string i in new List<string>(connections.Keys))
+			foreach (string connection in new List<string>(connections.Keys))
 			{
-				if (!this.hasHiddenPart(i) && this.m_edgesMap.ContainsKey(i + "proxy1->" + i + "proxy2"))
+				if (!this.hasHiddenPart(connection) && this.m_edgesMap.ContainsKey(connection + "proxy1->" + connection + "proxy2"))
 				{
-					connections[i] = this.m_graph.GetPath(this.m_edgesMap[i + "proxy1->" + i + "proxy2"]);
+					connections[connection] = this.m_graph.GetPath(this.m_edgesMap[connection + "proxy1->" + connection + "proxy2"]);
 				}
 			}
 		}
@@ -368,16 +368,16 @@ public class YFilesDataflowWrapperManaged : IDisposable
 	/// </summary>
 	public void setPorts(string i_nodeName, string i_ports)
 	{
-		string i_ports2 = i_ports.Split(new char[]
+		string iports = i_ports.Split(new char[]
 		{
 			'|'
 		})[0];
-		string ports = i_ports.Split(new char[]
+		string oports = i_ports.Split(new char[]
 		{
 			'|'
 		})[1];
-		this.setOPorts(i_nodeName, ports);
-		this.setIPorts(i_nodeName, i_ports2);
+		this.setOPorts(i_nodeName, oports);
+		this.setIPorts(i_nodeName, iports);
 	}
 
 	private void routeEdge(Edge i_edge)
@@ -462,10 +462,10 @@ public class YFilesDataflowWrapperManaged : IDisposable
 			this.updatePortOffsets(keyValuePair.Key, this.m_oportOffsets);
 			this.updatePortOffsets(keyValuePair.Key, this.m_iportOffsets);
 		}
-		List<Edge> list = this.updateInConnections();
-		list.AddRange(this.updateOutConnections());
-		list.AddRange(this.updateGroupEdges());
-		this.routeEdges(list);
+		List<Edge> edges = this.updateInConnections();
+		edges.AddRange(this.updateOutConnections());
+		edges.AddRange(this.updateGroupEdges());
+		this.routeEdges(edges);
 	}
 
 	public void addConnection(string i_name, [MarshalAs(UnmanagedType.U1)] bool i_in)
@@ -488,14 +488,14 @@ public class YFilesDataflowWrapperManaged : IDisposable
 	{
 		// Stored offsets are relative to the centre. Adding half the height gives them relative to
 		// the top edge for the host.
-		double num = this.m_graph.GetHeight(this.m_nodes[i_node]) * 0.5;
-		foreach (KeyValuePair<string, double> keyValuePair in this.m_iportOffsets[i_node])
+		double halfHeight = this.m_graph.GetHeight(this.m_nodes[i_node]) * 0.5;
+		foreach (KeyValuePair<string, double> port in this.m_iportOffsets[i_node])
 		{
-			o_iPorts[keyValuePair.Key] = keyValuePair.Value + num;
+			o_iPorts[port.Key] = port.Value + halfHeight;
 		}
-		foreach (KeyValuePair<string, double> keyValuePair2 in this.m_oportOffsets[i_node])
+		foreach (KeyValuePair<string, double> port in this.m_oportOffsets[i_node])
 		{
-			o_oPorts[keyValuePair2.Key] = keyValuePair2.Value + num;
+			o_oPorts[port.Key] = port.Value + halfHeight;
 		}
 	}
 
@@ -521,42 +521,42 @@ public class YFilesDataflowWrapperManaged : IDisposable
 	/// </summary>
 	public Edge updateInConnection(string i_connection, [MarshalAs(UnmanagedType.U1)] bool i_reset, [MarshalAs(UnmanagedType.U1)] bool i_route)
 	{
-		string[] array = i_connection.Split(new char[]
+		string[] terms = i_connection.Split(new char[]
 		{
 			';'
 		});
-		string[] array2 = array[0].Split(new char[]
+		string[] sourceTerms = terms[0].Split(new char[]
 		{
 			'.'
 		});
-		string[] array3 = array[1].Split(new char[]
+		string[] targetTerms = terms[1].Split(new char[]
 		{
 			'.'
 		});
 		Edge result;
-		if (this.m_nodes.ContainsKey(array2[0]) && this.m_nodes.ContainsKey(array3[0]))
+		if (this.m_nodes.ContainsKey(sourceTerms[0]) && this.m_nodes.ContainsKey(targetTerms[0]))
 		{
-			Node node = this.m_nodes[array2[0]];
-			Node node2 = this.m_nodes[array3[0]];
-			Node node3;
-			Node node4;
+			Node source = this.m_nodes[sourceTerms[0]];
+			Node target = this.m_nodes[targetTerms[0]];
+			Node sourceProxy;
+			Node targetProxy;
 			// Each connection owns one pair of 1x1 proxy nodes joined by an edge keyed
 			// "<name>proxy1-><name>proxy2"; later calls reuse the pair and only move it.
 			if (this.m_edgesMap.ContainsKey(i_connection + "proxy1->" + i_connection + "proxy2"))
 			{
 				result = this.m_edgesMap[i_connection + "proxy1->" + i_connection + "proxy2"];
-				node3 = result.Source;
-				node4 = result.Target;
+				sourceProxy = result.Source;
+				targetProxy = result.Target;
 			}
 			else
 			{
-				node3 = this.m_graph.CreateNode();
-				this.m_nodeIDs.Set(node3, i_connection + "proxy1");
-				this.m_graph.SetSize(node3, 1.0, 1.0);
-				node4 = this.m_graph.CreateNode();
-				this.m_nodeIDs.Set(node4, i_connection + "proxy2");
-				this.m_graph.SetSize(node4, 1.0, 1.0);
-				result = this.m_graph.CreateEdge(node3, node4);
+				sourceProxy = this.m_graph.CreateNode();
+				this.m_nodeIDs.Set(sourceProxy, i_connection + "proxy1");
+				this.m_graph.SetSize(sourceProxy, 1.0, 1.0);
+				targetProxy = this.m_graph.CreateNode();
+				this.m_nodeIDs.Set(targetProxy, i_connection + "proxy2");
+				this.m_graph.SetSize(targetProxy, 1.0, 1.0);
+				result = this.m_graph.CreateEdge(sourceProxy, targetProxy);
 				this.m_edgesMap.Add(i_connection + "proxy1->" + i_connection + "proxy2", result);
 				this.m_sourcePortConstraints.Set(result, PortConstraint.Create(PortSide.East, true));
 				this.m_targetPortConstraints.Set(result, PortConstraint.Create(PortSide.West, true));
@@ -566,28 +566,28 @@ public class YFilesDataflowWrapperManaged : IDisposable
 				this.m_graph.SetTargetPointRel(result, new YPoint(-6.5, -0.5));
 				// The proxies carry the Node itself as parent ID, whereas stations carry a string
 				// name; setCollapsed compares parents through ToString.
-				this.m_parentNodeIDs.Set(node3, node);
-				this.m_parentNodeIDs.Set(node4, node);
+				this.m_parentNodeIDs.Set(sourceProxy, source);
+				this.m_parentNodeIDs.Set(targetProxy, source);
 			}
-			double x = this.m_graph.GetX(node2);
-			double y = this.m_iportOffsets[array3[0]][array3[1]] + this.m_graph.GetCenterY(node2);
-			this.m_graph.SetLocation(node4, new YPoint(x, y));
+			double targetX = this.m_graph.GetX(target);
+			double targetY = this.m_iportOffsets[targetTerms[0]][targetTerms[1]] + this.m_graph.GetCenterY(target);
+			this.m_graph.SetLocation(targetProxy, new YPoint(targetX, targetY));
 			if (i_reset)
 			{
-				List<double> list = new List<double>();
-				foreach (double item in this.m_iportOffsets[array2[0]].Values)
+				List<double> offsets = new List<double>();
+				foreach (double item in this.m_iportOffsets[sourceTerms[0]].Values)
 				{
-					list.Add(item);
+					offsets.Add(item);
 				}
-				double centerY = this.m_graph.GetCenterY(node);
-				double centerY2 = this.m_graph.GetCenterY(node2);
+				double sourceCenterY = this.m_graph.GetCenterY(source);
+				double targetCenterY = this.m_graph.GetCenterY(target);
 				// Target port offset expressed relative to the source group's centre, so the proxy
 				// sits level with the port it leads to.
-				double num = this.m_iportOffsets[array3[0]][array3[1]] + (centerY2 - centerY);
-				int num2 = 0;
-				int num3 = -1;
+				double offset = this.m_iportOffsets[targetTerms[0]][targetTerms[1]] + (targetCenterY - sourceCenterY);
+				int step = 0;
+				int sign = -1;
 				int i = 0;
-				if (0 < list.Count)
+				if (0 < offsets.Count)
 				{
 					do
 					{
@@ -598,33 +598,33 @@ public class YFilesDataflowWrapperManaged : IDisposable
 						// +1 (21), ... until 20 + 5 gives 25 at step 5; 40 is then 15 away, so the
 						// result is 25. Existing offsets are compared one at a time, so a step
 						// taken for a later entry can land near an earlier one.
-						if (Math.Abs(num - list[i] + num3 * num2) < 10.0)
+						if (Math.Abs(offset - offsets[i] + sign * step) < 10.0)
 						{
 							do
 							{
-								if (-1 == num3)
+								if (-1 == sign)
 								{
-									num3 = 1;
-									num2++;
+									sign = 1;
+									step++;
 								}
 								else
 								{
-									num3 = -1;
+									sign = -1;
 								}
 							}
-							while (Math.Abs(num - list[i] + num3 * num2) < 10.0);
+							while (Math.Abs(offset - offsets[i] + sign * step) < 10.0);
 						}
 						i++;
 					}
-					while (i < list.Count);
+					while (i < offsets.Count);
 				}
 				// Reached only on a reset; otherwise the offset already stored for this port is
 				// reused, which keeps several connections from the same group port on one offset.
-				this.m_iportOffsets[array2[0]][array2[1]] = num3 * num2 + num;
+				this.m_iportOffsets[sourceTerms[0]][sourceTerms[1]] = sign * step + offset;
 			}
-			double x2 = this.m_graph.GetX(node);
-			double y2 = this.m_iportOffsets[array2[0]][array2[1]] + this.m_graph.GetCenterY(node);
-			this.m_graph.SetLocation(node3, new YPoint(x2, y2));
+			double sourceX = this.m_graph.GetX(source);
+			double sourceY = this.m_iportOffsets[sourceTerms[0]][sourceTerms[1]] + this.m_graph.GetCenterY(source);
+			this.m_graph.SetLocation(sourceProxy, new YPoint(sourceX, sourceY));
 			if (i_route)
 			{
 				this.routeEdge(result);
@@ -641,96 +641,96 @@ public class YFilesDataflowWrapperManaged : IDisposable
 	/// </summary>
 	public Edge updateOutConnection(string i_connection, [MarshalAs(UnmanagedType.U1)] bool i_reset, [MarshalAs(UnmanagedType.U1)] bool i_route)
 	{
-		string[] array = i_connection.Split(new char[]
+		string[] terms = i_connection.Split(new char[]
 		{
 			';'
 		});
-		string[] array2 = array[0].Split(new char[]
+		string[] sourceTerms = terms[0].Split(new char[]
 		{
 			'.'
 		});
-		string[] array3 = array[1].Split(new char[]
+		string[] targetTerms = terms[1].Split(new char[]
 		{
 			'.'
 		});
 		Edge result;
-		if (this.m_nodes.ContainsKey(array2[0]) && this.m_nodes.ContainsKey(array3[0]))
+		if (this.m_nodes.ContainsKey(sourceTerms[0]) && this.m_nodes.ContainsKey(targetTerms[0]))
 		{
-			Node node = this.m_nodes[array2[0]];
-			Node node2 = this.m_nodes[array3[0]];
-			Node node3;
-			Node node4;
+			Node source = this.m_nodes[sourceTerms[0]];
+			Node target = this.m_nodes[targetTerms[0]];
+			Node sourceProxy;
+			Node targetProxy;
 			if (this.m_edgesMap.ContainsKey(i_connection + "proxy1->" + i_connection + "proxy2"))
 			{
 				result = this.m_edgesMap[i_connection + "proxy1->" + i_connection + "proxy2"];
-				node3 = result.Source;
-				node4 = result.Target;
+				sourceProxy = result.Source;
+				targetProxy = result.Target;
 			}
 			else
 			{
-				node3 = this.m_graph.CreateNode();
-				node4 = this.m_graph.CreateNode();
-				this.m_nodeIDs.Set(node3, i_connection + "proxy1");
-				this.m_nodeIDs.Set(node4, i_connection + "proxy2");
-				this.m_graph.SetSize(node3, 1.0, 1.0);
-				this.m_graph.SetSize(node4, 1.0, 1.0);
-				result = this.m_graph.CreateEdge(node3, node4);
+				sourceProxy = this.m_graph.CreateNode();
+				targetProxy = this.m_graph.CreateNode();
+				this.m_nodeIDs.Set(sourceProxy, i_connection + "proxy1");
+				this.m_nodeIDs.Set(targetProxy, i_connection + "proxy2");
+				this.m_graph.SetSize(sourceProxy, 1.0, 1.0);
+				this.m_graph.SetSize(targetProxy, 1.0, 1.0);
+				result = this.m_graph.CreateEdge(sourceProxy, targetProxy);
 				this.m_edgesMap.Add(i_connection + "proxy1->" + i_connection + "proxy2", result);
 				this.m_sourcePortConstraints.Set(result, PortConstraint.Create(PortSide.East, true));
 				this.m_targetPortConstraints.Set(result, PortConstraint.Create(PortSide.West, true));
 				this.m_graph.SetSourcePointRel(result, new YPoint(5.5, -0.5));
 				this.m_graph.SetTargetPointRel(result, new YPoint(-8.5, -0.5));
-				this.m_parentNodeIDs.Set(node3, node2);
-				this.m_parentNodeIDs.Set(node4, node2);
+				this.m_parentNodeIDs.Set(sourceProxy, target);
+				this.m_parentNodeIDs.Set(targetProxy, target);
 			}
-			double x = this.m_graph.GetX(node) + this.m_graph.GetWidth(node);
-			double y = this.m_oportOffsets[array2[0]][array2[1]] + this.m_graph.GetCenterY(node);
-			this.m_graph.SetLocation(node3, new YPoint(x, y));
-			double centerY = this.m_graph.GetCenterY(node);
-			double centerY2 = this.m_graph.GetCenterY(node2);
+			double sourceX = this.m_graph.GetX(source) + this.m_graph.GetWidth(source);
+			double sourceY = this.m_oportOffsets[sourceTerms[0]][sourceTerms[1]] + this.m_graph.GetCenterY(source);
+			this.m_graph.SetLocation(sourceProxy, new YPoint(sourceX, sourceY));
+			double sourceCenterY = this.m_graph.GetCenterY(source);
+			double targetCenterY = this.m_graph.GetCenterY(target);
 			if (i_reset)
 			{
-				List<double> list = new List<double>();
-				foreach (double item in this.m_oportOffsets[array3[0]].Values)
+				List<double> offsets = new List<double>();
+				foreach (double item in this.m_oportOffsets[targetTerms[0]].Values)
 				{
-					list.Add(item);
+					offsets.Add(item);
 				}
 				// Source port offset re-expressed relative to the target group's centre.
-				double num = this.m_oportOffsets[array2[0]][array2[1]] + (centerY - centerY2);
-				int num2 = 0;
-				int num3 = -1;
+				double offset = this.m_oportOffsets[sourceTerms[0]][sourceTerms[1]] + (sourceCenterY - targetCenterY);
+				int step = 0;
+				int sign = -1;
 				int i = 0;
-				if (0 < list.Count)
+				if (0 < offsets.Count)
 				{
 					do
 					{
 						// Same nudge as for in connections, applied to the target group's output
 						// offsets.
-						if (Math.Abs(num - list[i] + num3 * num2) < 10.0)
+						if (Math.Abs(offset - offsets[i] + sign * step) < 10.0)
 						{
 							do
 							{
-								if (-1 == num3)
+								if (-1 == sign)
 								{
-									num3 = 1;
-									num2++;
+									sign = 1;
+									step++;
 								}
 								else
 								{
-									num3 = -1;
+									sign = -1;
 								}
 							}
-							while (Math.Abs(num - list[i] + num3 * num2) < 10.0);
+							while (Math.Abs(offset - offsets[i] + sign * step) < 10.0);
 						}
 						i++;
 					}
-					while (i < list.Count);
+					while (i < offsets.Count);
 				}
-				this.m_oportOffsets[array3[0]][array3[1]] = num3 * num2 + num;
+				this.m_oportOffsets[targetTerms[0]][targetTerms[1]] = sign * step + offset;
 			}
-			double x2 = this.m_graph.GetX(node2) + this.m_graph.GetWidth(node2);
-			double y2 = this.m_oportOffsets[array3[0]][array3[1]] + centerY2;
-			this.m_graph.SetLocation(node4, new YPoint(x2, y2));
+			double targetX = this.m_graph.GetX(target) + this.m_graph.GetWidth(target);
+			double targetY = this.m_oportOffsets[targetTerms[0]][targetTerms[1]] + targetCenterY;
+			this.m_graph.SetLocation(targetProxy, new YPoint(targetX, targetY));
 			if (i_route)
 			{
 				this.routeEdge(result);
@@ -743,51 +743,51 @@ public class YFilesDataflowWrapperManaged : IDisposable
 
 	public void renameNode(string i_oldName, string i_newName)
 	{
-		Node key = this.m_nodes[i_oldName];
+		Node node = this.m_nodes[i_oldName];
 		this.m_nodes.Remove(i_oldName);
-		this.m_nodes.Add(i_newName, key);
-		this.m_nodeIDs.Set(key, i_newName);
+		this.m_nodes.Add(i_newName, node);
+		this.m_nodeIDs.Set(node, i_newName);
 		if (this.m_subgraphs.Remove(i_oldName))
 		{
-			this.m_subgraphs.Add(i_newName, key);
+			this.m_subgraphs.Add(i_newName, node);
 		}
-		foreach (Node node in this.m_nodes.Values)
+		foreach (Node child in this.m_nodes.Values)
 		{
-			if (i_oldName.Equals(this.m_parentNodeIDs.Get(node)))
+			if (i_oldName.Equals(this.m_parentNodeIDs.Get(child)))
 			{
-				this.m_parentNodeIDs.Set(node, i_newName);
+				this.m_parentNodeIDs.Set(child, i_newName);
 			}
 		}
 		// A node name stands at the start of a key, after ';' or after "->", and is followed by
 		// '.'; only such whole names are renamed. Proxy node IDs are not updated.
 		string pattern = "(?<=^|;|->)" + Regex.Escape(i_oldName) + "(?=\\.)";
-		List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
+		List<KeyValuePair<string, string>> renamed = new List<KeyValuePair<string, string>>();
 		foreach (KeyValuePair<string, Edge> keyValuePair in this.m_edgesMap)
 		{
 			if (Regex.IsMatch(keyValuePair.Key, pattern))
 			{
-				list.Add(new KeyValuePair<string, string>(keyValuePair.Key, Regex.Replace(keyValuePair.Key, pattern, (Match match) => i_newName)));
+				renamed.Add(new KeyValuePair<string, string>(keyValuePair.Key, Regex.Replace(keyValuePair.Key, pattern, (Match match) => i_newName)));
 			}
 		}
-		foreach (KeyValuePair<string, string> keyValuePair2 in list)
+		foreach (KeyValuePair<string, string> rename in renamed)
 		{
-			Edge edge = this.m_edgesMap[keyValuePair2.Key];
-			this.m_edgesMap.Remove(keyValuePair2.Key);
-			this.m_edgesMap.Add(keyValuePair2.Value, edge);
+			Edge edge = this.m_edgesMap[rename.Key];
+			this.m_edgesMap.Remove(rename.Key);
+			this.m_edgesMap.Add(rename.Value, edge);
 			if (this.m_edges.Get(edge) != null)
 			{
-				this.m_edges.Set(edge, keyValuePair2.Value);
+				this.m_edges.Set(edge, rename.Value);
 			}
 		}
 		foreach (Dictionary<string, YPointPath> connections in new Dictionary<string, YPointPath>[] { this.m_connectionsIn, this.m_connectionsOut })
 		{
-			foreach (string text in new List<string>(connections.Keys))
+			foreach (string connection in new List<string>(connections.Keys))
 			{
-				if (Regex.IsMatch(text, pattern))
+				if (Regex.IsMatch(connection, pattern))
 				{
-					YPointPath path = connections[text];
-					connections.Remove(text);
-					connections.Add(Regex.Replace(text, pattern, (Match match) => i_newName), path);
+					YPointPath path = connections[connection];
+					connections.Remove(connection);
+					connections.Add(Regex.Replace(connection, pattern, (Match match) => i_newName), path);
 				}
 			}
 		}
@@ -795,17 +795,17 @@ public class YFilesDataflowWrapperManaged : IDisposable
 		{
 			this.m_lazyEdges[i] = Regex.Replace(this.m_lazyEdges[i], pattern, (Match match) => i_newName);
 		}
-		Dictionary<string, double> dictionary = this.m_oportOffsets[i_oldName];
-		Dictionary<string, double> dictionary2 = this.m_iportOffsets[i_oldName];
+		Dictionary<string, double> oportOffsets = this.m_oportOffsets[i_oldName];
+		Dictionary<string, double> iportOffsets = this.m_iportOffsets[i_oldName];
 		this.m_oportOffsets.Remove(i_oldName);
 		this.m_iportOffsets.Remove(i_oldName);
-		this.m_oportOffsets.Add(i_newName, dictionary);
-		this.m_iportOffsets.Add(i_newName, dictionary2);
+		this.m_oportOffsets.Add(i_newName, oportOffsets);
+		this.m_iportOffsets.Add(i_newName, iportOffsets);
 	}
 
 	private void setOPorts(string i_nodeName, string i_ports)
 	{
-		string[] array = i_ports.Split(new string[]
+		string[] ports = i_ports.Split(new string[]
 		{
 			";"
 		}, StringSplitOptions.RemoveEmptyEntries);
@@ -819,33 +819,33 @@ public class YFilesDataflowWrapperManaged : IDisposable
 			double width = this.m_graph.GetWidth(node);
 			// Ports start 35 below the top edge and are spaced 20 apart, stored relative to the
 			// centre. For a height of 100 the offsets are -15, 5, 25, ...
-			double num = 35.0 - height * 0.5;
+			double offset = 35.0 - height * 0.5;
 			int i = 0;
-			if (0 < array.Length)
+			if (0 < ports.Length)
 			{
 				do
 				{
-					this.m_oportOffsets[i_nodeName].Add(array[i], num);
-					num += 20.0;
+					this.m_oportOffsets[i_nodeName].Add(ports[i], offset);
+					offset += 20.0;
 					i++;
 				}
-				while (i < array.Length);
+				while (i < ports.Length);
 			}
 			IEdgeCursor outEdgeCursor = node.GetOutEdgeCursor();
 			if (outEdgeCursor.Ok)
 			{
 				do
 				{
-					string[] array2 = ((string)this.m_edges.Get(outEdgeCursor.Edge)).Split(new char[]
+					string[] sourceTerms = ((string)this.m_edges.Get(outEdgeCursor.Edge)).Split(new char[]
 					{
 						';'
 					})[0].Split(new char[]
 					{
 						'.'
 					});
-					if (this.m_oportOffsets.ContainsKey(array2[0]) && this.m_oportOffsets[array2[0]].ContainsKey(array2[1]))
+					if (this.m_oportOffsets.ContainsKey(sourceTerms[0]) && this.m_oportOffsets[sourceTerms[0]].ContainsKey(sourceTerms[1]))
 					{
-						this.m_graph.SetSourcePointRel(outEdgeCursor.Edge, new YPoint(width * 0.5 + 6.0, this.m_oportOffsets[array2[0]][array2[1]]));
+						this.m_graph.SetSourcePointRel(outEdgeCursor.Edge, new YPoint(width * 0.5 + 6.0, this.m_oportOffsets[sourceTerms[0]][sourceTerms[1]]));
 						this.routeEdge(outEdgeCursor.Edge);
 					}
 					outEdgeCursor.Next();
@@ -857,7 +857,7 @@ public class YFilesDataflowWrapperManaged : IDisposable
 
 	private void setIPorts(string i_nodeName, string i_ports)
 	{
-		string[] array = i_ports.Split(new string[]
+		string[] ports = i_ports.Split(new string[]
 		{
 			";"
 		}, StringSplitOptions.RemoveEmptyEntries);
@@ -867,34 +867,34 @@ public class YFilesDataflowWrapperManaged : IDisposable
 			Node node = this.m_nodes[i_nodeName];
 			double height = this.m_graph.GetHeight(node);
 			double width = this.m_graph.GetWidth(node);
-			double num = 35.0 - height * 0.5;
+			double offset = 35.0 - height * 0.5;
 			int i = 0;
-			if (0 < array.Length)
+			if (0 < ports.Length)
 			{
 				do
 				{
-					this.m_iportOffsets[i_nodeName].Add(array[i], num);
-					num += 20.0;
+					this.m_iportOffsets[i_nodeName].Add(ports[i], offset);
+					offset += 20.0;
 					i++;
 				}
-				while (i < array.Length);
+				while (i < ports.Length);
 			}
 			IEdgeCursor inEdgeCursor = node.GetInEdgeCursor();
 			if (inEdgeCursor.Ok)
 			{
-				double num2 = width * -0.5 - 6.0;
+				double targetX = width * -0.5 - 6.0;
 				do
 				{
-					string[] array2 = ((string)this.m_edges.Get(inEdgeCursor.Edge)).Split(new char[]
+					string[] targetTerms = ((string)this.m_edges.Get(inEdgeCursor.Edge)).Split(new char[]
 					{
 						';'
 					})[1].Split(new char[]
 					{
 						'.'
 					});
-					if (this.m_iportOffsets.ContainsKey(array2[0]) && this.m_iportOffsets[array2[0]].ContainsKey(array2[1]))
+					if (this.m_iportOffsets.ContainsKey(targetTerms[0]) && this.m_iportOffsets[targetTerms[0]].ContainsKey(targetTerms[1]))
 					{
-						this.m_graph.SetTargetPointRel(inEdgeCursor.Edge, new YPoint(num2, this.m_iportOffsets[array2[0]][array2[1]]));
+						this.m_graph.SetTargetPointRel(inEdgeCursor.Edge, new YPoint(targetX, this.m_iportOffsets[targetTerms[0]][targetTerms[1]]));
 						this.routeEdge(inEdgeCursor.Edge);
 					}
 					inEdgeCursor.Next();
@@ -928,80 +928,80 @@ public class YFilesDataflowWrapperManaged : IDisposable
 
 	private List<Edge> updateInConnections()
 	{
-		List<string> list = new List<string>();
-		foreach (string text in this.m_iportOffsets.Keys)
+		List<string> groups = new List<string>();
+		foreach (string name in this.m_iportOffsets.Keys)
 		{
 			// Expanded groups get their input offsets cleared, so that the nudging in
 			// updateInConnection rebuilds them from the connections.
-			if (this.m_nodes.ContainsKey(text) && this.m_groupKeys.GetBool(this.m_nodes[text]))
+			if (this.m_nodes.ContainsKey(name) && this.m_groupKeys.GetBool(this.m_nodes[name]))
 			{
-				list.Add(text);
+				groups.Add(name);
 			}
 		}
-		foreach (string text2 in list)
+		foreach (string group in groups)
 		{
-			this.m_iportOffsets[text2] = new Dictionary<string, double>();
+			this.m_iportOffsets[group] = new Dictionary<string, double>();
 		}
-		List<string> list2 = new List<string>();
-		List<Edge> list3 = new List<Edge>();
-		foreach (string text3 in new List<string>(this.m_connectionsIn.Keys))
+		List<string> resetPorts = new List<string>();
+		List<Edge> edges = new List<Edge>();
+		foreach (string connection in new List<string>(this.m_connectionsIn.Keys))
 		{
-			if (!this.hasHiddenPart(text3))
+			if (!this.hasHiddenPart(connection))
 			{
 				// Only the first connection from each source port resets its offset; later ones
 				// reuse it.
-				bool reset = !list2.Contains(text3.Split(new char[]
+				bool reset = !resetPorts.Contains(connection.Split(new char[]
 				{
 					';'
 				})[0]);
-				list3.Add(this.updateInConnection(text3, reset, false));
-				list2.Add(text3.Split(new char[]
+				edges.Add(this.updateInConnection(connection, reset, false));
+				resetPorts.Add(connection.Split(new char[]
 				{
 					';'
 				})[0]);
 			}
 		}
-		return list3;
+		return edges;
 	}
 
 	private List<Edge> updateOutConnections()
 	{
-		List<string> list = new List<string>();
-		foreach (string text in this.m_oportOffsets.Keys)
+		List<string> groups = new List<string>();
+		foreach (string name in this.m_oportOffsets.Keys)
 		{
-			if (this.m_nodes.ContainsKey(text) && this.m_groupKeys.GetBool(this.m_nodes[text]))
+			if (this.m_nodes.ContainsKey(name) && this.m_groupKeys.GetBool(this.m_nodes[name]))
 			{
-				list.Add(text);
+				groups.Add(name);
 			}
 		}
-		foreach (string text2 in list)
+		foreach (string group in groups)
 		{
-			this.m_oportOffsets[text2] = new Dictionary<string, double>();
+			this.m_oportOffsets[group] = new Dictionary<string, double>();
 		}
-		List<string> list2 = new List<string>();
-		List<Edge> list3 = new List<Edge>();
-		foreach (string text3 in new List<string>(this.m_connectionsOut.Keys))
+		List<string> resetPorts = new List<string>();
+		List<Edge> edges = new List<Edge>();
+		foreach (string connection in new List<string>(this.m_connectionsOut.Keys))
 		{
-			if (!this.hasHiddenPart(text3))
+			if (!this.hasHiddenPart(connection))
 			{
 				// For outputs, the reset is keyed on the target port instead.
-				bool reset = !list2.Contains(text3.Split(new char[]
+				bool reset = !resetPorts.Contains(connection.Split(new char[]
 				{
 					';'
 				})[1]);
-				list3.Add(this.updateOutConnection(text3, reset, false));
-				list2.Add(text3.Split(new char[]
+				edges.Add(this.updateOutConnection(connection, reset, false));
+				resetPorts.Add(connection.Split(new char[]
 				{
 					';'
 				})[1]);
 			}
 		}
-		return list3;
+		return edges;
 	}
 
 	private List<Edge> updateGroupEdges()
 	{
-		List<Edge> list = new List<Edge>();
+		List<Edge> edges = new List<Edge>();
 		foreach (KeyValuePair<string, Node> keyValuePair in this.m_subgraphs)
 		{
 			// Rerouting is needed when the collapse state changed, and always for expanded groups.
@@ -1014,18 +1014,18 @@ public class YFilesDataflowWrapperManaged : IDisposable
 				{
 					do
 					{
-						string[] array = this.m_edges.Get(inEdgeCursor.Edge).ToString().Split(new char[]
+						string[] targetTerms = this.m_edges.Get(inEdgeCursor.Edge).ToString().Split(new char[]
 						{
 							';'
 						})[1].Split(new char[]
 						{
 							'.'
 						});
-						if (this.m_iportOffsets.ContainsKey(array[0]) && this.m_iportOffsets[array[0]].ContainsKey(array[1]))
+						if (this.m_iportOffsets.ContainsKey(targetTerms[0]) && this.m_iportOffsets[targetTerms[0]].ContainsKey(targetTerms[1]))
 						{
-							this.m_graph.SetTargetPointRel(inEdgeCursor.Edge, new YPoint(width * -0.5 - 6.0, this.m_iportOffsets[array[0]][array[1]]));
+							this.m_graph.SetTargetPointRel(inEdgeCursor.Edge, new YPoint(width * -0.5 - 6.0, this.m_iportOffsets[targetTerms[0]][targetTerms[1]]));
 						}
-						list.Add(inEdgeCursor.Edge);
+						edges.Add(inEdgeCursor.Edge);
 						inEdgeCursor.Next();
 					}
 					while (inEdgeCursor.Ok);
@@ -1035,25 +1035,25 @@ public class YFilesDataflowWrapperManaged : IDisposable
 				{
 					do
 					{
-						string[] array2 = ((string)this.m_edges.Get(outEdgeCursor.Edge)).Split(new char[]
+						string[] sourceTerms = ((string)this.m_edges.Get(outEdgeCursor.Edge)).Split(new char[]
 						{
 							';'
 						})[0].Split(new char[]
 						{
 							'.'
 						});
-						if (this.m_oportOffsets.ContainsKey(array2[0]) && this.m_oportOffsets[array2[0]].ContainsKey(array2[1]))
+						if (this.m_oportOffsets.ContainsKey(sourceTerms[0]) && this.m_oportOffsets[sourceTerms[0]].ContainsKey(sourceTerms[1]))
 						{
-							this.m_graph.SetSourcePointRel(outEdgeCursor.Edge, new YPoint(width * 0.5 + 6.0, this.m_oportOffsets[array2[0]][array2[1]]));
+							this.m_graph.SetSourcePointRel(outEdgeCursor.Edge, new YPoint(width * 0.5 + 6.0, this.m_oportOffsets[sourceTerms[0]][sourceTerms[1]]));
 						}
-						list.Add(outEdgeCursor.Edge);
+						edges.Add(outEdgeCursor.Edge);
 						outEdgeCursor.Next();
 					}
 					while (outEdgeCursor.Ok);
 				}
 			}
 		}
-		return list;
+		return edges;
 	}
 
 	private void updatePortOffsets(string i_node, Dictionary<string, Dictionary<string, double>> io_ports)
@@ -1062,14 +1062,14 @@ public class YFilesDataflowWrapperManaged : IDisposable
 		// keep the ones derived from connections.
 		if (!this.m_groupKeys.GetBool(this.m_nodes[i_node]))
 		{
-			double num = 35.0 - this.m_graph.GetHeight(this.m_nodes[i_node]) * 0.5;
-			Dictionary<string, double> dictionary = new Dictionary<string, double>();
+			double offset = 35.0 - this.m_graph.GetHeight(this.m_nodes[i_node]) * 0.5;
+			Dictionary<string, double> offsets = new Dictionary<string, double>();
 			foreach (string key in io_ports[i_node].Keys)
 			{
-				dictionary[key] = num;
-				num += 20.0;
+				offsets[key] = offset;
+				offset += 20.0;
 			}
-			io_ports[i_node] = dictionary;
+			io_ports[i_node] = offsets;
 		}
 	}
 
@@ -1080,28 +1080,28 @@ public class YFilesDataflowWrapperManaged : IDisposable
 	private bool hasHiddenPart(string i_connection)
 	{
 		bool result = false;
-		string[] array = i_connection.Split(new char[]
+		string[] terms = i_connection.Split(new char[]
 		{
 			';'
 		});
-		string[] array2 = array[0].Split(new char[]
+		string[] sourceTerms = terms[0].Split(new char[]
 		{
 			'.'
 		});
-		string[] array3 = array[1].Split(new char[]
+		string[] targetTerms = terms[1].Split(new char[]
 		{
 			'.'
 		});
-		if (this.m_nodes.ContainsKey(array2[0]) && this.m_nodes.ContainsKey(array3[0]))
+		if (this.m_nodes.ContainsKey(sourceTerms[0]) && this.m_nodes.ContainsKey(targetTerms[0]))
 		{
-			Node i_node = this.m_nodes[array2[0]];
-			Node i_node2 = this.m_nodes[array3[0]];
+			Node source = this.m_nodes[sourceTerms[0]];
+			Node target = this.m_nodes[targetTerms[0]];
 			INodeCursor nodeCursor = this.m_hider.HiddenNodes();
 			if (nodeCursor.Ok)
 			{
 				while (!result)
 				{
-					if (nodeCursor.Node != i_node && nodeCursor.Node != i_node2)
+					if (nodeCursor.Node != source && nodeCursor.Node != target)
 					{
 						nodeCursor.Next();
 					}
