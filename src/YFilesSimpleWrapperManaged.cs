@@ -73,8 +73,8 @@ public class YFilesSimpleWrapperManaged {
     }
  
     public yWorks.yFiles.Algorithms.Geometry.YPointPath getEdge(string i_name) {
-        yWorks.yFiles.Algorithms.Edge v = this.m_edgesMap[i_name];
-        return this.m_graph.GetPath(v);
+        yWorks.yFiles.Algorithms.Edge edge = this.m_edgesMap[i_name];
+        return this.m_graph.GetPath(edge);
     }
  
 }
